@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using System.Text;
+using DotNetCommon.ViewModel.Wizards.Base;
+
+namespace DotNetCommon.ViewModel.Wizards
+{
+    /// <summary>
+    /// Two-page wizard: an erase settings page followed by a progress page that runs the erase.
+    /// </summary>
+    public class EraseDiscWizard :DTWizardBase
+    {
+        private  Pages.EraseDiscVM _eraseDiscVM;
+        private Pages.ProgressPageVM _progressPageVM;
+
+        public EraseDiscWizard(DTWizardHostBase wizardModel) : base(wizardModel, ProjectType.EraseDisc)
+        {
+        }
+
+        #region Create
+        protected override void CreatePages()
+        {
+            base.CreatePages();
+            _eraseDiscVM = new Pages.EraseDiscVM(this);
+            pages.Add( new Base.WizardPageViewAndModel(WizardViewFactory.CreateEraseDiscPage(), _eraseDiscVM));
+
+            _progressPageVM = new Pages.ProgressPageVM(this);
+            pages.Add(new Base.WizardPageViewAndModel(WizardViewFactory.CreateProgressPage(), _progressPageVM));
+           
+        }
+
+        public override void OnShowPage(Base.WizardPageViewAndModel newPageViewAndModelPair, Base.WizardPageViewAndModel oldPageViewAndModelPair = null)
+        {
+            // The erase starts only when the progress page is reached with Next, so moving back
+            // and forth between pages does not start a second erase.
+            if (_progressPageVM == newPageViewAndModelPair.Model 
+                && BaseApp.NextPressed)
+            {
+                // Field states are saved before the erase is issued. The erase call itself returns
+                // immediately because asynchronous mode is set below.
+                SaveFieldStates();
+                EngineLib.IMediaManager mm = Utils.EngineHelper.DaemonEngine.GetMediaManager() as EngineLib.IMediaManager;
+                EngineLib.IEraseParameters params2;
+                mm.CreateEraseParameters(out params2);
+                params2.SetDevice( _eraseDiscVM.CurrentPhysicalDevice.Value);
+                params2.SetEraseType(_eraseDiscVM.CurrentEraseType);
+                params2.SetEraseSpeed(_eraseDiscVM.CurrentSpeed.Value);
+                params2.SetAsynchronous(1);
+                // The progress page receives the engine's log and progress callbacks, so it has to
+                // exist before Erase is called.
+                params2.SetLogHandler(_progressPageVM);
+
+                mm.Erase(params2);
+                _progressPageVM.DiscTypeStr = _eraseDiscVM.MediaTypeStr;
+                _progressPageVM.DiscSizeStr = _eraseDiscVM.MediaSizeStr;
+                SetProgressDetailsDictionary();
+            }
+
+            base.OnShowPage(newPageViewAndModelPair);
+        }
+
+        /// <summary>
+        /// Builds the device and speed rows shown on the progress page. Each key is a localized
+        /// label, so two identical labels would make Add throw.
+        /// </summary>
+        private void SetProgressDetailsDictionary()
+        {
+            Dictionary<string, string> details = new Dictionary<string, string>();
+            details.Add(JalraLia.NET.Common.Localization.DTLocalization.GetString(5184), _eraseDiscVM.CurrentPhysicalDevice.DisplayName);
+            details.Add(JalraLia.NET.Common.Localization.DTLocalization.GetString(5326), _eraseDiscVM.CurrentSpeed.DisplayName);
+            _progressPageVM.OperationDescriptionDictionary = details;
+        }
+        #endregion
+
+        public override string FeatureGUID => "disc-burn";
+    }
+}

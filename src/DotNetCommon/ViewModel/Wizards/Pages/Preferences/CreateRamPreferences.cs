@@ -1,0 +1,40 @@
+using JalraLia.NET.Common.Localization;
+using DotNetCommon.Enums;
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+
+namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
+{
+	/// <summary>
+	/// Size is shown together with its unit, so Size 512 with MB reads "512 MB".
+	/// </summary>
+	[Serializable]
+	class CreateRamPreferences : IWizardPreferences
+    {
+        public uint Size;
+        public bool IsPersistent;
+        public string Label;
+
+        public HDDFS FileSystem;
+        public SizeMeasurement SizeMeasurement;
+
+        public List<UIPreference> GetUIPreferences()
+        {
+            var label = new List<UIPreference>();
+
+
+            // Any unit other than MB displays as GB.
+            label.Add(new UIPreference(DTLocalization.GetString(5094), Size, SizeMeasurement));
+            label.Add(new UIPreference(DTLocalization.GetString(5108), Label));
+
+            label.Add(new UIPreference(DTLocalization.GetString(5430), FileSystem.ToString()));
+            label.Add(new UIPreference(DTLocalization.GetString(9127), IsPersistent));
+
+            return label;
+        }
+        
+
+    }
+}

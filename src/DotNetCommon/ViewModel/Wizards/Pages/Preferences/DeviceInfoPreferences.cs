@@ -1,0 +1,34 @@
+using JalraLia.NET.Common.Localization;
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+
+namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
+{
+	/// <summary>
+	/// Each flag appears as a Yes or No row in this fixed order.
+	/// </summary>
+	[Serializable]
+	class DeviceInfoPreferences : IWizardPreferences
+    {
+        public bool Finalize;
+        public bool DeleteFiles;
+        public bool Verify;
+
+
+        public List<UIPreference> GetUIPreferences()
+        {
+            var label = new List<UIPreference>();
+
+
+            label.Add(new UIPreference(DTLocalization.GetString(8043), Finalize));
+            label.Add(new UIPreference(DTLocalization.GetString(8292), DeleteFiles));
+            label.Add(new UIPreference(DTLocalization.GetString(4450), Verify));
+
+            return label;
+        }
+
+
+    }
+}

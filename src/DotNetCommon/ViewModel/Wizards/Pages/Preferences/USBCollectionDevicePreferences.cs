@@ -1,0 +1,30 @@
+using JalraLia.NET.Common.Localization;
+using DotNetCommon.Enums;
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
+{
+    /// <summary>
+    /// Lists only the device label, even when it is null or empty.
+    /// </summary>
+    [Serializable]
+    class USBCollectionDevicePreferences : IWizardPreferences
+    {
+        public string Label;
+        
+
+        public List<UIPreference> GetUIPreferences()
+        {
+            
+            var label = new List<UIPreference>();
+
+            label.Add(new UIPreference(DTLocalization.GetString(5108), Label));
+
+            return label;
+        }
+
+    }
+
+}
