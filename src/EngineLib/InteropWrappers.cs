@@ -235,6 +235,7 @@ namespace EngineLib
 		ltFree,
 		ltTrial,
 		ltPaid,
+		ltPending,
 		ltSubscription=8
 	}
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.ServiceModel;
 using System.Threading;
 using System.Windows;
-using JalraLia.NET.Common.DSEnums;
+using JalraLia.NET.Common.AdminRightsFeatures;
 using JalraLia.NET.Common.Interfaces;
 using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox;

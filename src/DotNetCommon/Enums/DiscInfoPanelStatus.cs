@@ -9,6 +9,7 @@ namespace DotNetCommon.Enums {
 		FinalizedShow = 3,
 		PlannedShow = 4,
 		ExceededSpaceShow = 5,
-		CustomShow = 6
+		CustomShow = 6,
+		UsedSpaceFinalize = 7
 	}
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using JalraLia.NET.Common.Utils;
-using DotNetCommon.DataTransfer.Services;
 
 namespace DotNetCommon.FSExplorer
 {

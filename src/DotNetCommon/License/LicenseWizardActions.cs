@@ -3,7 +3,6 @@ using DotNetCommon.ViewModel.Base;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 using DotNetCommon.ViewModel.FileSystem;
-using JalraLia.DotNet.Common;
 
 
 namespace DotNetCommon.License {

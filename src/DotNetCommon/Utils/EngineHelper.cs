@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.IO;
-using JalraLia.NET.Common.Extensions;
 using JalraLia.NET.Common.Localization;
 using System.Windows;
 using EngineLib;
@@ -14,26 +13,9 @@ using System.Management;
 using System.Reflection;
 using System.Threading.Tasks;
 using JalraLia.NET.Common.Utils;
-using DotNetCommon.Properties;
 
 namespace DotNetCommon.Utils
 {
-    #region DaemonProEngineImages Enum
-
-    public enum ImagesType
-    {
-        AllDiscImages,
-        AllImgEngineImages,
-        AllMountDiscImages,
-        AllDiscImagesExcludeAudio,
-        AudioOnly,
-        DtImages,
-        BootableImages,
-        VhdImages
-    }
-
-    #endregion DaemonProEngineImages Enum
-
     /// <summary>
     /// Static helpers around the native imaging engine. They build file-dialog filters, format
     /// sizes, times and names, classify images and discs, and find the files that make up one
@@ -618,7 +600,7 @@ namespace DotNetCommon.Utils
                 {
                     // Falls back to the default images folder when the directory cannot be
                     // resolved.
-                    fileDirectory = DotNetCommon.Settings.DefaultImagesFolder;
+                    fileDirectory = Settings.DefaultImagesFolder;
                 }
 
                 var fileNameWithExtension = needDeleteNumerationInBraces ? GetFileNameWithoutNumerationInBraces(file.Name) : file.Name.Remove(0, file.Name.LastIndexOf('\\') + 1);

@@ -4,8 +4,6 @@ using DotNetCommon.Enums;
 using DotNetCommon.Interfaces;
 using DotNetCommon.ViewModel.Wizards.Pages;
 using DotNetCommon.ViewModel.Wizards.Pages.Base;
-using DTLiteHelper;
-using DTLiteHelper.Exceptions;
 using System;
 using System.IO;
 using System.Linq;

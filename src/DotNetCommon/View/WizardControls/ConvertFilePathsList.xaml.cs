@@ -12,7 +12,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.Utils;
-using JalraLia.NET.Common.View.Controls.ContextMenus;
 using JalraLia.NET.Common.View.SecondaryWindows.WaitDialog;
 using DotNetCommon.Utils;
 using DotNetCommon.ViewModel.Wizards.Pages;

@@ -1,5 +1,4 @@
 using DotNetCommon.ViewModel.Wizards.Pages;
-using DotNetCommon.ViewModel.Wizards.Pages.Child;
 using System.Windows;
 using System.Windows.Controls;
 

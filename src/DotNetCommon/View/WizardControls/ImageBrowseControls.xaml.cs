@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using JalraLia.NET.Common.Interfaces;
 using JalraLia.NET.Common.View.Controls.CharacterRestrictingTextBoxes;

@@ -286,7 +286,7 @@ namespace DotNetCommon.ViewModel.FileSystem
         #region Methods:
 
         //Recursive and slow
-        public void SortByName(bool isDescending)
+        public void SortByName(bool isDescending = false)
         {
             bSortByName = true;
             bDescending = isDescending;
@@ -304,11 +304,11 @@ namespace DotNetCommon.ViewModel.FileSystem
                 // Items of the same type compare by FileName. A folder always comes before a file
                 // in both directions, because the mixed-type branch ignores bDescending. Every
                 // child needs a non-null fsItem.
-                Children.Sort((Item1, Item2) => Item1.fsItem.type == Item2.fsItem.type ? Item2.FileName.CompareTo(Item1.FileName) : Item1.fsItem.type == EngineLib.E_NODE_TYPE.E_FILE_NODE ? 1 : -1);
+                Children.Sort((Item1, Item2) => Item1.fsItem.type == Item2.fsItem.type ? Item2.FileName.CompareTo(Item1.FileName) : Item1.fsItem.type == EngineLib.ImageType.itImageFile ? 1 : -1);
             }
             else
             {
-                Children.Sort((Item1, Item2) => Item1.fsItem.type == Item2.fsItem.type ? Item1.FileName.CompareTo(Item2.FileName) : Item1.fsItem.type == EngineLib.E_NODE_TYPE.E_FILE_NODE ? 1 : -1);
+                Children.Sort((Item1, Item2) => Item1.fsItem.type == Item2.fsItem.type ? Item1.FileName.CompareTo(Item2.FileName) : Item1.fsItem.type == EngineLib.ImageType.itImageFile ? 1 : -1);
             }
 
             if(Children.Count > 0)
@@ -341,14 +341,14 @@ namespace DotNetCommon.ViewModel.FileSystem
                 {
                     if (bDescending)
                     {
-                        if (item.fsItem.type == EngineLib.E_NODE_TYPE.E_FILE_NODE)
+                        if (item.fsItem.type == EngineLib.ImageType.itImageFile)
                         {
                             return true;
                         }
                     }
                     else
                     {
-                        if (item.fsItem.type != EngineLib.E_NODE_TYPE.E_FILE_NODE)
+                        if (item.fsItem.type != EngineLib.ImageType.itImageFile)
                         {
                             return true;
                         }

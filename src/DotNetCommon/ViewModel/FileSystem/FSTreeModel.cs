@@ -58,7 +58,7 @@ namespace DotNetCommon.ViewModel.FileSystem
         /// recursively. Imported nodes are skipped entirely, including imported folders and
         /// everything inside them. An empty list gives 0.
         /// </summary>
-        public long GetMaxFileSize(INodeList pNodeList)
+        public long GetMaxFileSize(INodeList pNodeList = null)
         {
             long maxSize = 0;
 
@@ -82,7 +82,7 @@ namespace DotNetCommon.ViewModel.FileSystem
                 { 
                     continue;
                 }
-                if (typeTemp == ImageType.IMAGE_FOLDER)
+                if (typeTemp == ImageType.itFolder)
                 {
                     INodeList nodeListTemp;
                     tempNode.GetNodeList(out nodeListTemp);
@@ -118,14 +118,14 @@ namespace DotNetCommon.ViewModel.FileSystem
             return "New " + DateTime.Now.ToShortDateString();
         }
 
-        public void SortBySize(bool isDescending, FSItem parentItem)
+        public void SortBySize(bool isDescending, FSItem parentItem = null)
         {
             if (parentItem == null)
                 parentItem = root.Children[0];
             parentItem.SortBySize(isDescending);
         }
 
-        public void SortByName(bool isDescending, FSItem parentItem)
+        public void SortByName(bool isDescending, FSItem parentItem = null)
         {
             if (parentItem == null)
                 parentItem = root.Children[0];
@@ -202,7 +202,7 @@ namespace DotNetCommon.ViewModel.FileSystem
                 if (tempNode.Burnt || tempNode.PickedUp)
                     isImported = true;
 
-                if (tempNode.type == ImageType.IMAGE_FOLDER)
+                if (tempNode.type == ImageType.itFolder)
                 {
                     FSItem folder = new FSItem( _ownerWindow, this)
                     {
@@ -318,7 +318,7 @@ namespace DotNetCommon.ViewModel.FileSystem
             INodeList nodeList = null;
             if (item.fsItem != null)
             {
-                if (item.fsItem.type == ImageType.IMAGE_FOLDER)
+                if (item.fsItem.type == ImageType.itFolder)
                     item.fsItem.GetNodeList(out nodeList);
                 else
                 {
@@ -660,7 +660,7 @@ namespace DotNetCommon.ViewModel.FileSystem
             }
         }
 
-        public IEnumerable<FSItem> GetAllItems(bool bOnlyVisible)
+        public IEnumerable<FSItem> GetAllItems(bool bOnlyVisible = true)
         {
             List<FSItem> allItems = new List<FSItem>();
 

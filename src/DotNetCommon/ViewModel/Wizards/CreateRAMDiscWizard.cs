@@ -177,7 +177,7 @@ namespace DotNetCommon.ViewModel.Wizards
                 t.Start();
 
                 CurrentPage = pages.FindFirstByModel(ramPage);
-                OnShowPage(ramPage);
+                OnShowPage(CurrentPage);
                 return retVal = 1;
             }
 

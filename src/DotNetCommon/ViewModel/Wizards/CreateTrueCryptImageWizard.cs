@@ -20,8 +20,8 @@ using DotNetCommon.ViewModel.Wizards.Base;
 namespace DotNetCommon.ViewModel.Wizards
 {
     /// <summary>
-    /// Wizard for an encrypted container image. The crypt format picks the project type: TCFormat
-    /// runs as CreateVHD, any other format as CreateLocker.
+    /// Wizard for an encrypted container image. The crypt format picks the project type: TrueCrypt
+    /// runs as CreateTrueCryptImage, VeraCrypt as CreateVeraCryptImage.
     /// </summary>
     public class CreateTrueCryptImageWizard : DTWizardBase
     {
@@ -39,7 +39,7 @@ namespace DotNetCommon.ViewModel.Wizards
         #endregion Private Fields
 
         public CreateTrueCryptImageWizard(DTWizardHostBase wizardModel, ECryptFormat cryptFormat)
-            : base(wizardModel, cryptFormat == ECryptFormat.TCFormat ? ProjectType.CreateVHD : ProjectType.CreateLocker)
+            : base(wizardModel, cryptFormat == ECryptFormat.ecfTrueCrypt ? ProjectType.CreateTrueCryptImage : ProjectType.CreateVeraCryptImage)
         {
             _cryptFormat = cryptFormat;
         }
@@ -64,7 +64,7 @@ namespace DotNetCommon.ViewModel.Wizards
         {
             // Creation starts only when the progress page is reached by pressing Next, so arriving
             // there any other way does not start a second run.
-            if (_progressPageVM == newPageViewAndModelPair.Model && App.BaseApp.NextPressed)
+            if (_progressPageVM == newPageViewAndModelPair.Model && BaseApp.NextPressed)
             {
                 // Field states are saved before any prompt, so they persist even if the user
                 // cancels or the service call fails.

@@ -56,7 +56,7 @@ namespace DotNetCommon.ViewModel.Wizards
         public override void OnShowPage(WizardPageViewAndModel newPageViewAndModelPair, WizardPageViewAndModel oldPageViewAndModelPair = null)
         {
             // Creation starts only when the progress page is shown after Next is pressed.
-            if (_progressPageVM == newPageViewAndModelPair.Model && App.BaseApp.NextPressed)
+            if (_progressPageVM == newPageViewAndModelPair.Model && BaseApp.NextPressed)
             {
                 SaveFieldStates();
 

@@ -3,7 +3,6 @@ using JalraLia.NET.Common.Utils;
 using JalraLia.NET.Common.Utils.Clases;
 using JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox;
 using DotNetCommon.Utils;
-using DotNetCommon.ViewModel.Errors;
 using DotNetCommon.ViewModel.Wizards.Base;
 using DotNetCommon.ViewModel.Wizards.Pages;
 using DotNetCommon.ViewModel.Wizards.Pages.Base;
@@ -147,6 +146,16 @@ namespace DotNetCommon.ViewModel.Wizards
 
         private bool EraseCanExecute() => true;
 
+        /// <summary>
+        /// The wizard panel shows while a wizard is current.
+        /// </summary>
+        public Visibility VisibilityWizardPanel => _currentWizard != null ? Visibility.Visible : Visibility.Collapsed;
+
+        /// <summary>
+        /// While a quick erase runs, the tray shows its progress text.
+        /// </summary>
+        public string TrayToolTipText => IsEraseInProgress ? eraseProgressPageVM.ProgressText : string.Empty;
+
         public DTWizardHostBase()
         {
             // The host subscribes to static aggregator events and never unsubscribes, so these
@@ -155,6 +164,12 @@ namespace DotNetCommon.ViewModel.Wizards
             EventAggregator.OnShowWizardPanel += OnShowWizardPanel;
             EventAggregator.OnWizardClosed += EventAggregator_OnWizardClosed;
             EventAggregator.OnUpdateIsAvailable += (() => OnPropertyChanged("HelpCommandMargin"));
+            // The quick erase's progress page reports its end as an erase operation.
+            EventAggregator.OnWizardOperationFinished += (projectType, isCanceling, result) =>
+            {
+                if (projectType == ProjectType.EraseDisc)
+                    IsEraseInProgress = false;
+            };
         }
 
         /// <summary>

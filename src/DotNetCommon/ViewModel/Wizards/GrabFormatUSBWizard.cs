@@ -153,7 +153,7 @@ namespace DotNetCommon.ViewModel.Wizards
 				System.Threading.Thread.Sleep(200);
 				// This call blocks the background thread until the helper service returns a result
 				// code; 0 means success and 2 and 4 have their own log messages.
-				int createPartitionResult = BaseApp.AdminOperationsDecider.CreatePartition(_usbModel.CurrentPhysicalDevice.Value.DeviceName, _usbModel.CurrentPhysicalDevice.Value.Letter.ToString(), _usbModel.DriveLabel, format: false, "GPT", "BIOS", _usbModel.FileSystem.ToString(), 0uL);
+				int createPartitionResult = BaseApp.AdminOperationsDecider.CreatePartition(_usbModel.CurrentPhysicalDevice.Value.DeviceName, _usbModel.CurrentPhysicalDevice.Value.Letter.ToString(), _usbModel.DriveLabel, isWindows: false, "GPT", "BIOS", _usbModel.FileSystem.ToString(), 0uL);
 				ThreadHelper.ExecuteInMainDispatcher(delegate
 				{
 					switch (createPartitionResult)
@@ -215,7 +215,7 @@ namespace DotNetCommon.ViewModel.Wizards
 				// The path is made unique first, so an existing file at the chosen path is not
 				// overwritten.
 				string imagePath = EngineHelper.CorrectPathAndGetUniqueFileName(_usbModel.ImagePath);
-				BaseApp.AdminOperationsDecider.USBGrabImage(_usbModel.CurrentPhysicalDevice.Value.Letter.ToString(), imagePath);
+				BaseApp.AdminOperationsDecider.USBGrabImage(_usbModel.CurrentPhysicalDevice.Value.Letter.ToString(), imagePath, true);
 			}
 			else
 			{

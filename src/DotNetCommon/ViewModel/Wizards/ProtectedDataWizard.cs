@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using DotNetCommon.Constants;
 using DotNetCommon.Utils;
 using DotNetCommon.ViewModel.Base;
 using JalraLia.NET.Common.Localization;
@@ -147,7 +146,7 @@ namespace DotNetCommon.ViewModel.Wizards
                                     formatResult = BaseApp.AdminOperationsDecider.FormatDrive(
                                         _protectedDataDeviceSelectionVM.CurrentPhysicalDevice.Value.RootDirectory.ToString(),
                                         _protectedDataDeviceSelectionVM.FileSystem.ToString().ToUpper(),
-                                        WriteDataProjectVM.ProjectTree.Label);
+                                        WriteDataProjectVM.ProjectTree.Label, 1, 0);
                                     switch (formatResult)
                                     {
                                         case WriteFlashResult.wfrSuccessful:

@@ -5,8 +5,6 @@ using JalraLia.NET.Common.View.SecondaryWindows.WaitDialog;
 using DotNetCommon.Enums;
 using DotNetCommon.Localization;
 using DotNetCommon.Utils;
-using DotNetCommon.View.Module.Wizards;
-using DotNetCommon.View.Module.Wizards.Base;
 using DotNetCommon.ViewModel.Wizards.Base;
 using DotNetCommon.ViewModel.Wizards.Pages;
 using EngineLib;

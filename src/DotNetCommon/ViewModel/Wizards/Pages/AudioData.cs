@@ -1,5 +1,4 @@
 using System;
-using JalraLia.NET.Common.Annotations;
 using JalraLia.NET.Common.Utils.Clases;
 
 namespace DotNetCommon.ViewModel.Wizards.Pages

@@ -1725,7 +1725,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
         {
             get
             {
-                if ((UsedSpace == 0 && !NeedErase) || !CurrentDiskType.IsRWDisc())
+                if ((UsedSpace == 0 && !NeedErase) || !EngineHelper.IsRWDisc(CurrentDiskType))
                     return Visibility.Collapsed;
                 else
                     return Visibility.Visible;

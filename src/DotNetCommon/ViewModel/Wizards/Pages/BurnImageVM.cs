@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
-using JalraLia.NET.Common.Annotations;
 using JalraLia.NET.Common.Interfaces;
 using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.Utils.Clases;
@@ -232,7 +231,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                     ErrorText.TranslationId = 8147;
                     return false;
                 }
-            } while (mntRes != MountResult.mrInvalidPassword && mntRes != MountResult.mrOK);
+            } while (mntRes != MountResult.mrInvalidPassword && mntRes != MountResult.mrSuccess);
 
             // Audio images are only accepted when the drive reports a CD.
             if (CurrentPhysicalDevice != null && CurrentPhysicalDevice.Value != null &&
@@ -306,7 +305,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                     Password = devicePWRequest.Password;
                     PasswordAttempts++;
                 }
-            } while (mntRes != MountResult.mrOK);
+            } while (mntRes != MountResult.mrSuccess);
 
             if (CurrentPhysicalDevice != null && CurrentPhysicalDevice.Value != null &&
                 CurrentPhysicalDevice.Value.GetDeviceInfo(0).GetDiskIsCD() != 1 && EngineHelper.IsAudioImage(ImagePath))

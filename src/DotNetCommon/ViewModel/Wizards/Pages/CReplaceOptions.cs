@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
 using DotNetCommon.View.SecondaryWindows;
+using EngineLib;
 
 
 namespace DotNetCommon.ViewModel.Wizards.Pages

@@ -6,8 +6,6 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using JalraLia.NET.Common.Attributes;
-using JalraLia.NET.Common.Enums;
 using JalraLia.NET.Common.Interfaces;
 using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.Utils;

@@ -12,8 +12,7 @@ using DotNetCommon.Interfaces;
 using DotNetCommon.Utils;
 using DotNetCommon.ViewModel.Wizards.Base;
 using DotNetCommon.ViewModel.Wizards.Pages.Preferences;
-using DTLiteHelper;
-using BaseApp = DotNetCommon.Utils.BaseApp;
+using BaseApp = DotNetCommon.BaseApp;
 
 
 namespace DotNetCommon.ViewModel.Wizards.Pages

@@ -7,13 +7,10 @@ using System.Windows;
 using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.Utils;
 using DotNetCommon.Enums;
-using DotNetCommon.Structs;
 using DotNetCommon.Utils;
 using DotNetCommon.ViewModel.Base;
 using DotNetCommon.ViewModel.Wizards.Base;
-using DotNetCommon.ViewModel.Wizards.Interfaces;
 using DotNetCommon.ViewModel.Wizards.Pages.Base;
-using DTLiteHelper;
 using EngineLib;
 using JalraLia.NET.Common.View.SecondaryWindows.DTMessageBox;
 

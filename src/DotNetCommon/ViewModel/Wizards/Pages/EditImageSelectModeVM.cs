@@ -2,7 +2,6 @@ using System.Windows;
 using EngineLib;
 using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.Utils.Clases;
-using DotNetCommon.Fonts;
 using DotNetCommon.Utils;
 using DotNetCommon.ViewModel.Wizards.Base;
 using DotNetCommon.ViewModel.Wizards.Pages.Base;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using JalraLia.NET.Common.Localization;
-using DotNetCommon.Fonts;
 using DotNetCommon.ViewModel.Wizards.Base;
 using DotNetCommon.ViewModel.Wizards.Pages.Base;
 using EngineLib;

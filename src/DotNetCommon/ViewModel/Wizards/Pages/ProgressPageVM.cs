@@ -180,7 +180,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 if (_discTypeStr == value)
                     return;
                 _discTypeStr = value;
-                OnPropertyChanged(nameof(MediaTypeStr));
+                OnPropertyChanged(nameof(DiscTypeStr));
             }
         }
 
@@ -192,7 +192,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 if (_discSizeStr == value)
                     return;
                 _discSizeStr = value;
-                OnPropertyChanged(nameof(MediaSizeStr));
+                OnPropertyChanged(nameof(DiscSizeStr));
             }
         }
 
@@ -325,6 +325,13 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 OnPropertyChanged(nameof(ProgressPercentageEnabled));
             }
         }
+
+        /// <summary>
+        /// A percentage is shown only while the operation reports one.
+        /// </summary>
+        public bool ProgressPercentageEnabled => !IsIndeterminate;
+
+        public Visibility VisibilityFinished => IsOperationFinished ? Visibility.Visible : Visibility.Collapsed;
 
         /// <summary>
         /// Puts the page back into a not-started state. The log is kept when ClearLogOnRefresh is
@@ -1031,7 +1038,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                     return;
                 currentFileProgress = value;
                 OnPropertyChanged();
-                OnPropertyChanged(nameof(CurrentFileProgressPosBarPos));
+                OnPropertyChanged(nameof(CurrentFileProgressPos));
             }
         }
 
@@ -1554,7 +1561,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 if (ReferenceEquals(_operationDescriptionDictionary, value))
                     return;
                 _operationDescriptionDictionary = value;
-                OnPropertyChanged(nameof(WizardOperationDesc));
+                OnPropertyChanged(nameof(OperationDescriptionDictionary));
             }
         }
 

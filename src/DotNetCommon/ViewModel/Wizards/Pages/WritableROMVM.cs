@@ -10,7 +10,6 @@ using JalraLia.NET.Common.Localization;
 using JalraLia.NET.Common.Utils;
 using JalraLia.NET.Common.Utils.Clases;
 using JalraLia.NET.Common.View.SecondaryWindows;
-using JalraLia.NET.Common.View.Windows.Wizards;
 using DotNetCommon.Enums;
 using DotNetCommon.Utils;
 using DotNetCommon.ViewModel.Wizards.Base;

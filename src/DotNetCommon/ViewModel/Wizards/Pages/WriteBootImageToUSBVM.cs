@@ -622,7 +622,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                     ErrorText.TranslationId = 8147;
                     return (false);
                 }
-            } while ((res != MountResult.mrInvalidPassword) && (res != MountResult.mrSuccessfull));
+            } while ((res != MountResult.mrInvalidPassword) && (res != MountResult.mrSuccess));
             
             ErrorText.TranslationId = 6167;
             ErrorMessageImage = MessageBoxImage.Asterisk;
@@ -741,7 +741,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                     Password = passwordRequestWindow.Password;
                     attempt++;
                 }
-            } while (result != MountResult.mrSuccessfull);
+            } while (result != MountResult.mrSuccess);
           
 
             if ((!_isDDMode)&&(InfoPanelStatus == DiscInfoPanelStatus.ExceededSpaceShow))

@@ -22,9 +22,7 @@ using DotNetCommon.Enums;
 using DotNetCommon.Interfaces;
 using DotNetCommon.ViewModel.Base;
 using DotNetCommon.ViewModel.FileSystem;
-using DotNetCommon.ViewModel.UI;
 using DotNetCommon.ViewModel.Wizards.Base;
-using DotNetCommon.Utils.DialogResults;
 using JalraLia.NET.Common.Utils;
 using System.Windows.Controls;
 
@@ -66,6 +64,11 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 OnPropertyChanged(nameof(IsMarkedAsBoot));
             }
         }
+
+        /// <summary>
+        /// Boot mark of the selected node, for the view.
+        /// </summary>
+        public bool IsMarkedAsBoot => CurrentNode != null && CurrentNode.IsMarkedAsBoot;
 
         public FSItem PreviousNode
         {
@@ -896,7 +899,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                     {
                         // A folder with a clashing name is never replaced. It is moved under a
                         // unique name instead.
-                        if (source.fsItem.type == EngineLib.TFileType.Folder)
+                        if (source.fsItem.type == EngineLib.ImageType.itFolder)
                         {
                             source.FileName = EngineHelper.GetUniqueFolderName(tNodeList, source.FileName);
                         }
@@ -1157,10 +1160,10 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                     else
                         PlannedSpace = PlannedSpace - size;
                 }
-                OnPropertyChanged(nameof(CurrentUsedSpace));
-                OnPropertyChanged(nameof(CurrentUsedSpaceStr));
-                OnPropertyChanged(nameof(CurrentExceededSpace));
-                OnPropertyChanged(nameof(CurrentExceededSpaceStr));
+                OnPropertyChanged(nameof(PlannedSpace));
+                OnPropertyChanged(nameof(PlannedSpaceStr));
+                OnPropertyChanged(nameof(ExceededSpace));
+                OnPropertyChanged(nameof(ExceededSpaceStr));
             }
         }
 

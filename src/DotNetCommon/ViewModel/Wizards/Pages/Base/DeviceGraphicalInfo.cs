@@ -86,7 +86,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Base
         {
             get
             {
-                if (InfoPanelStatus == DiscInfoPanelStatus.None)
+                if (InfoPanelStatus == DiscInfoPanelStatus.NoDisc)
                     return Visibility.Visible;
                 else return Visibility.Hidden;
             }
@@ -170,7 +170,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Base
                 if (Wizard.IsWizardUnlocked == false)
                     return Visibility.Collapsed;
 
-                if (InfoPanelStatus == DiscInfoPanelStatus.None)
+                if (InfoPanelStatus == DiscInfoPanelStatus.NoDisc)
                     return Visibility.Collapsed;
                 else
                     return Visibility.Visible;
@@ -187,8 +187,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Base
                     InfoPanelStatus == DiscInfoPanelStatus.UsedSpaceShow ||
                     InfoPanelStatus == DiscInfoPanelStatus.ExceededSpaceShow
                     || (InfoPanelStatus == DiscInfoPanelStatus.PlannedShow &&
-                    (Wizard.WizardType == ProjectType.None ||
-                    Wizard.WizardType == ProjectType.BurnAudio ||
+                    (Wizard.WizardType == ProjectType.BurnAudio ||
                     Wizard.WizardType == ProjectType.BurnData ||
                     Wizard.WizardType == ProjectType.CreateAudioImage ||
                     Wizard.WizardType == ProjectType.CreateDataImage ||

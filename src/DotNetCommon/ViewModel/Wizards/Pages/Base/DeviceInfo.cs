@@ -1,5 +1,4 @@
 using DotNetCommon.App;
-using DotNetCommon.Constants;
 using DotNetCommon.Enums;
 using DotNetCommon.Interfaces;
 using DotNetCommon.Utils;
@@ -21,7 +20,6 @@ using JalraLia.NET.Common.Utils.Clases;
 using System.Threading;
 using System.Windows.Input;
 using System.Windows.Threading;
-using JalraLia.NET.Common.FirstStart;
 
 namespace DotNetCommon.ViewModel.Wizards.Pages.Base
 {
@@ -952,7 +950,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Base
             int i, n;
 
             IMediaInfo iMI;
-            ITrack iTrack;
+            TTrackInfo iTrack;
             iMI = Device.GetDeviceInfo(0).GetMediaInfo();
             n = iMI.GetTracksNum();
             for (i = 0; i < n; i++)

@@ -1,4 +1,3 @@
-using DotNetCommon.ViewModel.CommonWrappers;
 using System.Text;
 
 namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
@@ -163,7 +162,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
         {
             switch (pause)
             {
-                case AudioProjectVM.PauseLength.Pause_default:
+                case AudioProjectVM.PauseLength.None:
                     return JalraLia.NET.Common.Localization.DTLocalization.GetString(9032);
                 case AudioProjectVM.PauseLength.Pause_1:
                     return JalraLia.NET.Common.Localization.DTLocalization.GetString(9033);
@@ -186,7 +185,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
         {
             switch (type)
             {
-                case EngineLib.TEmulationType.etNone:
+                case EngineLib.TEmulationType.etNoEmulation:
                     return JalraLia.NET.Common.Localization.DTLocalization.GetString(8109);
                 case EngineLib.TEmulationType.et120diskette:
                     return JalraLia.NET.Common.Localization.DTLocalization.GetString(8110);

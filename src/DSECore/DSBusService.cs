@@ -1,0 +1,48 @@
+// The service's type library is not in the sources: this interface's GUID, its DispIds and the
+// order of its members are unknown. The Guid below was freshly generated only so that the
+// attribute has a value, and the members are the ones the callers use. Only the class id of the
+// coclass, on DSBusServiceClass, comes from the sources.
+namespace DSECore
+{
+    using System.Runtime.CompilerServices;
+    using System.Runtime.InteropServices;
+    using ElriNex;
+
+    /// <summary>
+    /// The background bus service, a COM server. Made with
+    /// Activator.CreateInstance(Marshal.GetTypeFromCLSID(...)) on its class id and cast to this
+    /// interface; it hands out the device manager and the file transfer manager.
+    /// </summary>
+    [ComImport]
+    [Guid("B15C2C14-0BE0-421A-88D8-EB53C5D63491")]
+    [CoClass(typeof(DSBusServiceClass))]
+    public interface DSBusService
+    {
+        [DispId(0x60020000)]
+        IDSDeviceManager DeviceManager
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [DispId(0x60020000)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
+
+        [DispId(0x60020001)]
+        IDSFileTransferManager FileTransferManager
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [DispId(0x60020001)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
+
+        /// <summary>
+        /// Creates a virtual hard disk image (VHD, or a TrueCrypt/VeraCrypt container when
+        /// bCrypted is set) as described by the structure. Progress and the result come through
+        /// pHandler. Every caller passes 0 for nFlags; its meaning is not in the sources.
+        /// </summary>
+        [DispId(0x60020002)]
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        void CreateHDDImage([In] TCreateHDDImage imageParams, [In] int nFlags, [In] [MarshalAs(UnmanagedType.Interface)] IDSAsyncResultHandler pHandler);
+    }
+}

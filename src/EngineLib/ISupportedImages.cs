@@ -1,0 +1,25 @@
+// The engine's type library is not in the sources: this interface's GUID and the order of its
+// members are unknown. The Guid below was freshly generated only so that the attribute has a
+// value, and the members are the ones the callers use.
+namespace EngineLib
+{
+    using System;
+    using System.Runtime.CompilerServices;
+    using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// The image formats the engine reads, from the engine's GetSupportedImages. Items run
+    /// from 0 to GetCount() - 1.
+    /// </summary>
+    [Guid("EAB59983-4F14-432D-ACB1-BA19D4929AC4")]
+    [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown), ComImport]
+    public interface ISupportedImages
+    {
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        int GetCount();
+        [MethodImpl(MethodImplOptions.InternalCall)]
+        [return: MarshalAs(UnmanagedType.Interface)]
+        ISupportedImage GetItem([In] int Index);
+    }
+}

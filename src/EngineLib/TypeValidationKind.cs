@@ -1,0 +1,20 @@
+// The engine's type library is not in the sources: the numbering of this enum is unknown apart
+// from vtNetworkPass. The callers pass it as an int to IImageInfo.RefreshValidation, and where
+// they pass a literal for the same network-image case it is 1.
+using System;
+using System.Runtime.InteropServices;
+
+namespace EngineLib
+{
+	/// <summary>
+	/// Kind of validation asked of IImageInfo.RefreshValidation.
+	/// </summary>
+	[TypeIdentifier("36EDDFF6-EBFB-41CC-BD63-B84833AA20A1", "EngineLib.TypeValidationKind")]
+	public enum TypeValidationKind : int
+	{
+		/// <summary>
+		/// Validation of an image on a network path.
+		/// </summary>
+		vtNetworkPass = 1,
+	}
+}

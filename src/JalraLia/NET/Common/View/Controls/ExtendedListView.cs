@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace JalraLia.NET.Common.View.Controls
+{
+    /// <summary>
+    /// The list view the application's lists are built on. It looks and behaves like ListView;
+    /// the callers in the sources use only ListView's own members.
+    /// </summary>
+    public class ExtendedListView : ListView
+    {
+    }
+}
