@@ -37,6 +37,7 @@ namespace DotNetCommon.Interfaces {
         UserControl CreateAddNetworkDrivePage();
 		UserControl CreateAdvancedMountVhdPage();
 	    UserControl CreateAdvancedMountEmuTypePage();
+		UserControl CreateEditImageSelectModePage();
 			
 	}
 }

@@ -243,6 +243,22 @@ namespace DotNetCommon.License
                 return new LicenseWelcomeNotActivatedPage();
             if (page is LicenseWelcomeNotActivatedPageNoInetVM)
                 return new LicenseWelcomeNotActivatedNoInetPage();
+            if (page is LicenseInfoPageVM)
+                return new LicenseInfoPage();
+            if (page is LicenseEnterEMailPageVM)
+                return new LicenseEnterEMailPage();
+            if (page is OfferPageVM)
+                return new OfferPage();
+            if (page is LicenseFinishPageVM)
+                return new LicenseFinishPage();
+            if (page is LicensePaidUncheckedPageVM)
+                return new LicensePaidUncheckedPage();
+            if (page is LicenseRegisterSubscriptionEMailPageVM)
+                return new LicenseRegisterSubscriptionEMailPage();
+            if (page is LicenseNewUserOrSubscriptionVM)
+                return new LicenseNewUserOrSubscriptionPage();
+            if (page is LicenseConfirmSubscriptionUserPageVM)
+                return new LicenseConfirmSubscriptionUserPage();
             return null;
         }
     }

@@ -56,6 +56,10 @@ namespace DotNetCommon.ViewModel.Wizards.Base
         /// Numbered after the preference block; adding a preference page here would need 35, not
         /// 34.
         /// </summary>
-        ImageCatalog = 34
+        ImageCatalog = 34,
+        /// <summary>
+        /// The image editor's start: create a new image or edit an existing one.
+        /// </summary>
+        EditImage = 35
     }
 }

@@ -1,0 +1,130 @@
+// Stand-in for the native imaging engine engine.dll, for tests. It answers the supported-format
+// lists from the entries a test hands in, tells split rar volumes from the files on disk, and
+// refuses every licence request. The engine's interfaces are embedded interop types of
+// DotNetCommon, which other assemblies cannot name, so the stand-in is reached through proxies
+// that pass each call to the method of the same name here; any other call is not supported.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Text.RegularExpressions;
+using DotNetCommon.Utils;
+using EngineLib;
+
+namespace DotNetCommon.Tests.Stubs
+{
+    public sealed class EngineStandIn
+    {
+        private readonly object _images;
+        private readonly object _audio;
+
+        /// <summary>
+        /// Each entry is "mask|description", for example "*.mds;*.mdf|Media Descriptor".
+        /// </summary>
+        public EngineStandIn(string[] images, string[] audio = null)
+        {
+            _images = As("ISupportedImages", new FormatList(images, "ISupportedImage"));
+            _audio = As("ISupportedAudioFiles", new FormatList(audio ?? new string[0], "ISupportedAudio"));
+        }
+
+        /// <summary>
+        /// Hands this engine to EngineHelper's private static field, which GetDTEngine fills in the
+        /// program.
+        /// </summary>
+        public void Install()
+        {
+            typeof(EngineHelper).GetField("_daemonEngine", BindingFlags.NonPublic | BindingFlags.Static)
+                .SetValue(null, As("IDaemonProEngine", this));
+        }
+
+        /// <summary>
+        /// A proxy of the named EngineLib interface whose calls go to target.
+        /// </summary>
+        public static object As(string engineInterface, object target)
+        {
+            var type = typeof(EngineHelper).Assembly.GetType("EngineLib." + engineInterface, true);
+            return new Forwarder(type, target).GetTransparentProxy();
+        }
+
+        public object GetSupportedImages() => _images;
+        public object GetSupportedAudio() => _audio;
+
+        /// <summary>
+        /// 1 for a volume of a multi-volume rar: a "name.partN.rar" file, or a rar with an old-style
+        /// "name.r00" volume beside it.
+        /// </summary>
+        public int IsSplitImage(string bsFileName)
+        {
+            if (!File.Exists(bsFileName) || !bsFileName.EndsWith(".rar", StringComparison.OrdinalIgnoreCase))
+                return 0;
+            bool split = Regex.IsMatch(Path.GetFileName(bsFileName), @"\.part\d+\.rar$", RegexOptions.IgnoreCase)
+                         || File.Exists(bsFileName.Substring(0, bsFileName.Length - 3) + "r00");
+            return split ? 1 : 0;
+        }
+
+        public void CheckActivation(TCheckType checkType, out TCheckingResultInfo res) => res = Refused();
+        public void ActivateLicense(TLicenseType licenseType, string serial, string email, out TCheckingResultInfo res) => res = Refused();
+        public void ActivateTrialFeature(string featureId, out TCheckingResultInfo res) => res = Refused();
+
+        public TInstanceInfo GetInstanceInfo() =>
+            new TInstanceInfo { Serial = new ushort[33], HardwareId = new ushort[65], License = TLicenseType.ltNotSelected };
+
+        /// <summary>
+        /// A failed check with no licence type, no trial days and empty texts.
+        /// </summary>
+        private static TCheckingResultInfo Refused() => new TCheckingResultInfo
+        {
+            Result = TLicenseCheckingResult.lcrFailed,
+            IsSuccessResult = 0,
+            LicenseType = TLicenseType.ltNotSelected,
+            Message = new ushort[2048], URL = new ushort[1024], UpdateURL = new ushort[1024],
+            UpdateNotes = new ushort[8192], PaidSerial = new ushort[33],
+            MessageOpenLinkBtnText = new ushort[32], MessageCloseBtnText = new ushort[32],
+            OfferText = new ushort[8192], OfferLink = new ushort[1024], OfferButtonText = new ushort[256],
+            OfferFeature = new ushort[256], AdditionalURL = new ushort[1024], AdditionalURLText = new ushort[256]
+        };
+
+        private sealed class FormatList
+        {
+            private readonly object[] _items;
+            public FormatList(string[] entries, string itemInterface) =>
+                _items = entries.Select(e => As(itemInterface, new Format(e.Split('|')))).ToArray();
+            public int GetCount() => _items.Length;
+            public object GetItem(int index) => _items[index];
+        }
+
+        private sealed class Format
+        {
+            private readonly string[] _parts;
+            public Format(string[] parts) => _parts = parts;
+            public string GetMask() => _parts[0];
+            public string GetDescription() => _parts[1];
+        }
+
+        private sealed class Forwarder : RealProxy
+        {
+            private readonly object _target;
+            public Forwarder(Type type, object target) : base(type) => _target = target;
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var method = _target.GetType().GetMethod(call.MethodName);
+                if (method == null)
+                    return new ReturnMessage(new NotSupportedException(call.MethodName), call);
+                var args = call.Args;
+                try
+                {
+                    var result = method.Invoke(_target, args);
+                    return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
+                }
+                catch (TargetInvocationException e)
+                {
+                    return new ReturnMessage(e.InnerException, call);
+                }
+            }
+        }
+    }
+}
