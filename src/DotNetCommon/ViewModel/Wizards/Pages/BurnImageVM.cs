@@ -296,7 +296,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                     //showing password invalid only after first attempt
                     if (PasswordAttempts != 0)
                         DTMessageBox.Show(Wizard.WizardWindow, DTLocalization.GetString(1515), MessageBoxButton.OK, MessageBoxImage.Error);
-                    var devicePWRequest = new DevicePasswordRequest {Owner = Application.Current.MainWindow};
+                    var devicePWRequest = new TCDevicePasswordRequest {Owner = Application.Current.MainWindow};
                     devicePWRequest.ShowDialog();
                     // Cancelling the password dialog stops the move; otherwise the entered
                     // password is tried on the next pass of the loop.

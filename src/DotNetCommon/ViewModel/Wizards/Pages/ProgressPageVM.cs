@@ -1139,7 +1139,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 if (_passAttempts != 0)
                     DTMessageBox.Show(Wizard.WizardWindow, DTLocalization.GetString(1515), MessageBoxButton.OK,
                         MessageBoxImage.Hand);
-                DevicePasswordRequest pRequest = new DevicePasswordRequest();
+                TCDevicePasswordRequest pRequest = new TCDevicePasswordRequest();
                 pRequest.Owner = _hostWindow;
                 pRequest.ImagePath = DTLocalization.GetString(4198) + " \n" + ImageFile;
                 pRequest.ShowDialog();

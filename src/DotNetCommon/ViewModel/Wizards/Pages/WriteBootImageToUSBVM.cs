@@ -732,7 +732,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                           MessageBoxButton.OK, MessageBoxImage.Error);
                     }
 
-                    DevicePasswordRequest passwordRequestWindow = new DevicePasswordRequest();
+                    TCDevicePasswordRequest passwordRequestWindow = new TCDevicePasswordRequest();
                     passwordRequestWindow.Owner = Application.Current.MainWindow;
                     passwordRequestWindow.ShowDialog();
                     if ((passwordRequestWindow != null) && (passwordRequestWindow.WindowResult != MessageBoxResult.OK))

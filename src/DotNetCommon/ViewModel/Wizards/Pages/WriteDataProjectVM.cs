@@ -694,7 +694,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                         WaitDialog.TryCloseWaitDialog();
                         // A protected image triggers a password prompt. A null result means the
                         // user cancelled, and the import block ends with no tree update.
-                        bsPassword = DevicePasswordRequest.RequestPassword();
+                        bsPassword = TCDevicePasswordRequest.RequestPassword();
                         if (bsPassword == null)
                             return;
                         // The loop retries with each new password. A successful import sets
@@ -714,7 +714,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                                 {
                                     WaitDialog.TryCloseWaitDialog();
                                     DTMessageBox.Show(Wizard.WizardWindow, DTLocalization.GetString(1515), MessageBoxButton.OK, MessageBoxImage.Error);
-                                    bsPassword = DevicePasswordRequest.RequestPassword();
+                                    bsPassword = TCDevicePasswordRequest.RequestPassword();
                                     if (bsPassword == null)
                                         return;
                                 }
