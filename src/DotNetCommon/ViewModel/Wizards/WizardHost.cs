@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using DotNetCommon.ViewModel.Wizards.Base;
 using ElriNex;
@@ -5,80 +6,73 @@ using ElriNex;
 namespace DotNetCommon.ViewModel.Wizards
 {
     /// <summary>
-    /// The program's wizard host: it builds the wizard of each task on demand, when the main window
-    /// first asks for it.
+    /// The program's wizard host: it builds the wizard of each task. Every wizard it builds is
+    /// registered, so closing the program asks it and closing it destroys it.
     /// </summary>
     public class WizardHost : DTWizardHostBase
     {
         protected override bool CreateWizard(ProjectType projectType, out DTWizardBase wizard)
         {
+            wizard = NewWizard(projectType);
+            if (wizard == null)
+                return false;
+            _wizards[projectType] = wizard;
+            return true;
+        }
+
+        private DTWizardBase NewWizard(ProjectType projectType)
+        {
             switch (projectType)
             {
                 case ProjectType.CreateDataImage:
                 case ProjectType.EditDataImage:
-                    wizard = new CreateDataImageWizard(this, projectType == ProjectType.EditDataImage);
-                    return true;
+                    return new CreateDataImageWizard(this, projectType == ProjectType.EditDataImage);
                 case ProjectType.CreateAudioImage:
                 case ProjectType.EditAudioImage:
-                    wizard = new CreateAudioImageWizard(this, projectType == ProjectType.EditAudioImage);
-                    return true;
+                    return new CreateAudioImageWizard(this, projectType == ProjectType.EditAudioImage);
                 case ProjectType.EditImage:
-                    wizard = new EditImageWizard(this);
-                    return true;
+                    return new EditImageWizard(this);
                 case ProjectType.CreateVHD:
-                    wizard = new CreateVHDWizard(this);
-                    return true;
+                    return new CreateVHDWizard(this);
                 case ProjectType.CreateRAMDisc:
-                    wizard = new CreateRAMDiscWizard(this);
-                    return true;
+                    return new CreateRAMDiscWizard(this);
                 case ProjectType.CreateTrueCryptImage:
-                    wizard = new CreateTrueCryptImageWizard(this, ECryptFormat.ecfTrueCrypt);
-                    return true;
+                    return new CreateTrueCryptImageWizard(this, ECryptFormat.ecfTrueCrypt);
                 case ProjectType.CreateVeraCryptImage:
-                    wizard = new CreateTrueCryptImageWizard(this, ECryptFormat.ecfVeraCrypt);
-                    return true;
+                    return new CreateTrueCryptImageWizard(this, ECryptFormat.ecfVeraCrypt);
                 case ProjectType.WriteProtectedData:
-                    wizard = new ProtectedDataWizard(this);
-                    return true;
+                    return new ProtectedDataWizard(this);
                 case ProjectType.EraseDisc:
-                    wizard = new EraseDiscWizard(this);
-                    return true;
+                    return new EraseDiscWizard(this);
                 case ProjectType.GrabImage:
-                    wizard = new MakeDiscImageWizard(this);
-                    return true;
+                    return new MakeDiscImageWizard(this);
                 case ProjectType.GrabFormatUSB:
-                    wizard = new GrabFormatUSBWizard(this);
-                    return true;
+                    return new GrabFormatUSBWizard(this);
                 case ProjectType.WriteImageUSB:
-                    wizard = new WriteBootImageToUSBWizard(this);
-                    return true;
+                    return new WriteBootImageToUSBWizard(this);
                 case ProjectType.WritableROM:
-                    wizard = new WritebleROMWizard(this);
-                    return true;
+                    return new WritebleROMWizard(this);
                 case ProjectType.BurnImage:
-                    wizard = new BurnImageWizard(this);
-                    return true;
+                    return new BurnImageWizard(this);
                 case ProjectType.BurnData:
-                    wizard = new BurnDataWizard(this);
-                    return true;
+                    return new BurnDataWizard(this);
                 case ProjectType.BurnAudio:
-                    wizard = new BurnAudioWizard(this);
-                    return true;
+                    return new BurnAudioWizard(this);
                 case ProjectType.ConvertImage:
-                    wizard = new ConvertImageWizard(this);
-                    return true;
+                    return new ConvertImageWizard(this);
                 default:
-                    wizard = null;
-                    return false;
+                    return null;
             }
         }
 
         /// <summary>
-        /// Wizards are created on demand by CreateWizard, so the host starts with none.
+        /// Builds the wizard of every task the first time the host's wizards are asked for.
         /// </summary>
         protected override void CreateWizards()
         {
             _wizards = new Dictionary<ProjectType, DTWizardBase>();
+            foreach (ProjectType projectType in Enum.GetValues(typeof(ProjectType)))
+                CreateWizard(projectType, out _);
         }
     }
 }

@@ -39,12 +39,11 @@ namespace DotNetCommon.ViewModel.Wizards.Base
         {
             wizardHost = wizardModel;
             WizardType = wizardType;
-            CreatePages();
-            // Every page starts from its defaults the first time it is shown.
-            foreach (var page in pages)
-                page.Model.ShouldResetToDefaults = true;
         }
 
+        /// <summary>
+        /// Called when the pages are first needed, after the subclass's constructor has run.
+        /// </summary>
         protected virtual void CreatePages()
         {
             pages = new List<WizardPageViewAndModel>();
@@ -52,11 +51,19 @@ namespace DotNetCommon.ViewModel.Wizards.Base
 
         public ProjectType WizardType { get; }
 
-        public List<WizardPageViewAndModel> Pages => pages;
+        public List<WizardPageViewAndModel> Pages
+        {
+            get
+            {
+                if (pages == null)
+                    CreatePages();
+                return pages;
+            }
+        }
 
-        public WizardPageViewAndModel FirstPage => pages.FirstOrDefault();
+        public WizardPageViewAndModel FirstPage => Pages.FirstOrDefault();
 
-        public WizardPageViewAndModel LastPage => pages.LastOrDefault();
+        public WizardPageViewAndModel LastPage => Pages.LastOrDefault();
 
         /// <summary>
         /// Setting a page shows it: the old page is marked not current and the wizard's OnShowPage
@@ -170,7 +177,7 @@ namespace DotNetCommon.ViewModel.Wizards.Base
         /// </summary>
         public bool CanClose(bool silent = false)
         {
-            return pages.All(page => page.Model.CanClose(silent));
+            return pages == null || pages.All(page => page.Model.CanClose(silent));
         }
 
         public virtual void Destroy()
@@ -183,7 +190,7 @@ namespace DotNetCommon.ViewModel.Wizards.Base
         /// </summary>
         public void SaveFieldStates()
         {
-            foreach (var page in pages)
+            foreach (var page in Pages)
                 page.Model.SaveFieldStates();
         }
         #endregion

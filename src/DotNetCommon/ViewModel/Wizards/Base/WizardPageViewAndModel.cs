@@ -15,6 +15,8 @@ namespace DotNetCommon.ViewModel.Wizards.Base
             View = view;
             Model = model;
             View.DataContext = model;
+            // A page starts from its defaults the first time it is shown.
+            Model.ShouldResetToDefaults = true;
         }
 
         public UserControl View { get; }
