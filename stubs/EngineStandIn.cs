@@ -1,6 +1,6 @@
 // Stand-in for the native imaging engine engine.dll, for tests. It answers the supported-format
-// lists from the entries a test hands in, tells split rar volumes from the files on disk, and
-// refuses every licence request. The engine's interfaces are embedded interop types of
+// lists from the entries a test hands in and tells split rar volumes from the files on disk; it
+// answers no licence request. The engine's interfaces are embedded interop types of
 // DotNetCommon, which other assemblies cannot name, so the stand-in is reached through proxies
 // that pass each call to the method of the same name here; any other call is not supported.
 using System;
@@ -11,7 +11,6 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Text.RegularExpressions;
 using DotNetCommon.Utils;
-using EngineLib;
 
 namespace DotNetCommon.Tests.Stubs
 {
@@ -63,28 +62,6 @@ namespace DotNetCommon.Tests.Stubs
                          || File.Exists(bsFileName.Substring(0, bsFileName.Length - 3) + "r00");
             return split ? 1 : 0;
         }
-
-        public void CheckActivation(TCheckType checkType, out TCheckingResultInfo res) => res = Refused();
-        public void ActivateLicense(TLicenseType licenseType, string serial, string email, out TCheckingResultInfo res) => res = Refused();
-        public void ActivateTrialFeature(string featureId, out TCheckingResultInfo res) => res = Refused();
-
-        public TInstanceInfo GetInstanceInfo() =>
-            new TInstanceInfo { Serial = new ushort[33], HardwareId = new ushort[65], License = TLicenseType.ltNotSelected };
-
-        /// <summary>
-        /// A failed check with no licence type, no trial days and empty texts.
-        /// </summary>
-        private static TCheckingResultInfo Refused() => new TCheckingResultInfo
-        {
-            Result = TLicenseCheckingResult.lcrFailed,
-            IsSuccessResult = 0,
-            LicenseType = TLicenseType.ltNotSelected,
-            Message = new ushort[2048], URL = new ushort[1024], UpdateURL = new ushort[1024],
-            UpdateNotes = new ushort[8192], PaidSerial = new ushort[33],
-            MessageOpenLinkBtnText = new ushort[32], MessageCloseBtnText = new ushort[32],
-            OfferText = new ushort[8192], OfferLink = new ushort[1024], OfferButtonText = new ushort[256],
-            OfferFeature = new ushort[256], AdditionalURL = new ushort[1024], AdditionalURLText = new ushort[256]
-        };
 
         private sealed class FormatList
         {

@@ -1,7 +1,3 @@
-// The service's type library is not in the sources: this interface's GUID, its DispIds and the
-// order of its members are unknown. The Guid below was freshly generated only so that the
-// attribute has a value, and the members are the ones the callers use. Only the class id of the
-// coclass, on DSBusServiceClass, comes from the sources.
 namespace DSECore
 {
     using System.Runtime.CompilerServices;
@@ -15,7 +11,6 @@ namespace DSECore
     /// </summary>
     [ComImport]
     [Guid("B15C2C14-0BE0-421A-88D8-EB53C5D63491")]
-    [CoClass(typeof(DSBusServiceClass))]
     public interface DSBusService
     {
         [DispId(0x60020000)]

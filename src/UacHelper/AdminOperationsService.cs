@@ -678,8 +678,8 @@ namespace UacHelper
         }
 
         /// <summary>
-        /// Runs the commands as a diskpart script. Returns diskpart's exit code (0 on success), or 4
-        /// when it may not be started.
+        /// Runs the commands as a diskpart script. Returns 0 on success, 4 when diskpart may not be
+        /// started and 1 when it fails.
         /// </summary>
         private static int RunDiskPart(IEnumerable<string> commands)
         {
@@ -688,7 +688,7 @@ namespace UacHelper
             {
                 File.WriteAllLines(scriptPath, commands, Encoding.ASCII);
                 var exitCode = RunProcess("diskpart.exe", "/s \"" + scriptPath + "\"");
-                return exitCode < 0 ? 4 : exitCode;
+                return exitCode < 0 ? 4 : exitCode == 0 ? 0 : 1;
             }
             finally
             {

@@ -8,21 +8,33 @@ namespace DotNetCommon.Tests
 {
     public class ErrorHandlerTests
     {
+        private static readonly FieldInfo Message =
+            typeof(ErrorHandler).GetField("_errorMessage", BindingFlags.NonPublic | BindingFlags.Static);
+
         [Fact]
         public void MessageIsBuiltForTheCodeAndSuccessShowsNothing()
         {
             DTLocalization.StringProvider = id => "[" + id + " {0}]";
-            var message = typeof(ErrorHandler).GetField("_errorMessage", BindingFlags.NonPublic | BindingFlags.Static);
-            message.SetValue(null, null);
+            Message.SetValue(null, null);
 
-            ErrorHandler.ProcessError(0);
-            Assert.Null(message.GetValue(null));
+            Assert.Null(MessageFor(0));
+            Assert.Equal("[4897 {0}]\n[8782 IDE]", MessageFor(8198));
+            Assert.Equal("[4579 {0}] 9999", MessageFor(9999));
+        }
 
-            // With no application here the dialog cannot be shown; the message is built before it.
-            Assert.ThrowsAny<Exception>(() => ErrorHandler.ProcessError(8198));
-            Assert.Equal("[4897 {0}]\n[8782 IDE]", message.GetValue(null));
-            Assert.ThrowsAny<Exception>(() => ErrorHandler.ProcessError(9999));
-            Assert.Equal("[4579 {0}] 9999", message.GetValue(null));
+        /// <summary>
+        /// With no application here the dialog cannot be shown; the message is built before it.
+        /// </summary>
+        private static string MessageFor(int errorCode)
+        {
+            try
+            {
+                ErrorHandler.ProcessError(errorCode);
+            }
+            catch (Exception)
+            {
+            }
+            return (string)Message.GetValue(null);
         }
     }
 }

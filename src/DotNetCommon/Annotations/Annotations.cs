@@ -49,18 +49,10 @@ namespace DotNetCommon.Annotations {
 
     /// <summary>
     /// Marks the method that raises PropertyChanged for a type implementing
-    /// INotifyPropertyChanged. The optional parameter name says which argument carries the
-    /// property name.
+    /// INotifyPropertyChanged.
     /// </summary>
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute {
-        public NotifyPropertyChangedInvocatorAttribute() { }
-
-        public NotifyPropertyChangedInvocatorAttribute(string parameterName) {
-            ParameterName = parameterName;
-        }
-
-        public string ParameterName { get; private set; }
     }
 
 }

@@ -63,12 +63,13 @@ namespace DotNetCommon
         protected abstract IMainWindowFactory MainWindowFactory { get; }
 
         /// <summary>
-        /// Creates the application through the factory and runs it. A restart or reboot agreed to
-        /// before the exit is carried out afterwards.
+        /// Creates the application through the factory and runs it. On exit the elevated helper is
+        /// asked to exit too, and a restart or reboot agreed to before the exit is carried out.
         /// </summary>
         public static int Run(IMainAppFactory appFactory)
         {
             int exitCode = appFactory.CreateMainApp().Run();
+            AdminOperationsDecider?.SendShutdownCommand();
             if (RestartSystem)
                 Process.Start("shutdown.exe", "/r /t 0");
             else if (RestartApplication)

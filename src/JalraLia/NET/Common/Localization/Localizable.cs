@@ -1,4 +1,3 @@
-using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using JalraLia.NET.Common.Utils.Clases;
@@ -6,7 +5,7 @@ using JalraLia.NET.Common.Utils.Clases;
 namespace JalraLia.NET.Common.Localization
 {
     /// <summary>
-    /// A text given by its translation id that follows the current language. TranslationId 0 is
+    /// A text given by its translation id in the current language. TranslationId 0 is
     /// the empty text and -1 shows Value as it was set. A FormatString fills the placeholder of
     /// the translated text, for example "There are %li errors." with "3"; IsUpperCase shows it in
     /// capitals.
@@ -25,18 +24,6 @@ namespace JalraLia.NET.Common.Localization
 
         public Localizable()
         {
-            // The handler holds this text only weakly, so the shared TranslationManager does not
-            // keep every text alive; the handler of a collected text removes itself.
-            var weakThis = new WeakReference<Localizable>(this);
-            EventHandler handler = null;
-            handler = (sender, args) =>
-            {
-                if (weakThis.TryGetTarget(out Localizable target))
-                    target.OnLanguageChanged();
-                else
-                    TranslationManager.Instance.LanguageChanged -= handler;
-            };
-            TranslationManager.Instance.LanguageChanged += handler;
         }
 
         public Localizable(int translationId) : this()
@@ -114,12 +101,6 @@ namespace JalraLia.NET.Common.Localization
         public override string ToString()
         {
             return Value;
-        }
-
-        private void OnLanguageChanged()
-        {
-            if (_translationId > 0)
-                OnPropertyChanged(nameof(Value));
         }
     }
 }

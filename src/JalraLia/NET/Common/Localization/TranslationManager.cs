@@ -3,8 +3,7 @@ using System;
 namespace JalraLia.NET.Common.Localization
 {
     /// <summary>
-    /// Tells every listener that the language has changed. The application calls
-    /// OnLanguageChanged after it has switched its language manager to the new language file.
+    /// Tells every listener that the language has changed.
     /// </summary>
     public class TranslationManager
     {
@@ -20,13 +19,5 @@ namespace JalraLia.NET.Common.Localization
         }
 
         public event EventHandler LanguageChanged;
-
-        /// <summary>
-        /// Raises LanguageChanged, so texts shown from DTLocalization are read again.
-        /// </summary>
-        public void OnLanguageChanged()
-        {
-            LanguageChanged?.Invoke(this, EventArgs.Empty);
-        }
     }
 }

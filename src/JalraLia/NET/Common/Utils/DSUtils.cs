@@ -29,8 +29,7 @@ namespace JalraLia.NET.Common.Utils
         /// <summary>
         /// Creates the folders of path and checks that the file there can be written, creating it
         /// if it is missing. With deleteCreatedFile a file created only for this check is removed
-        /// again; an existing file is left as it was. A path ending in a separator names a folder
-        /// and only the folders are created. Returns false when any step fails.
+        /// again; an existing file is left as it was. Returns false when any step fails.
         /// </summary>
         public static bool TryCreateFolderAndFile(string path, bool deleteCreatedFile)
         {
@@ -39,9 +38,6 @@ namespace JalraLia.NET.Common.Utils
                 string folder = Path.GetDirectoryName(path);
                 if (!string.IsNullOrEmpty(folder))
                     Directory.CreateDirectory(folder);
-                if (string.IsNullOrEmpty(Path.GetFileName(path)))
-                    return true;
-
                 bool existed = File.Exists(path);
                 using (new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None))
                 {

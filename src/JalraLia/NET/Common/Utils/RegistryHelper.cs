@@ -19,14 +19,13 @@ namespace JalraLia.NET.Common.Utils
         public static string ProductKeyPath = @"Software\" + (Assembly.GetEntryAssembly() ?? typeof(RegistryHelper).Assembly).GetName().Name;
 
         /// <summary>
-        /// With expandEnvironmentNames, names such as %USERPROFILE% in an expandable string are
-        /// replaced by their values.
+        /// The value is read as it is stored; names such as %USERPROFILE% are not expanded.
         /// </summary>
         public static string GetString(string ns, string name, string defaultValue, bool expandEnvironmentNames = false)
         {
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(KeyPath(ns)))
             {
-                object value = key?.GetValue(name, null, expandEnvironmentNames ? RegistryValueOptions.None : RegistryValueOptions.DoNotExpandEnvironmentNames);
+                object value = key?.GetValue(name, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
                 return value == null ? defaultValue : value.ToString();
             }
         }
