@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Specialized;
 using System.Windows;
 using DotNetCommon;
@@ -13,9 +14,32 @@ namespace DTClient.View
     /// </summary>
     public partial class MainWindow : BaseMainWindow
     {
+        /// <summary>
+        /// Broadcast by the licence wizard pages after an activation or trial.
+        /// </summary>
+        private static readonly uint LicenseChangedMessage = BaseApp.RegisterWindowMessage("{0096367B-A96C-4803-91A0-733D59AB6220}");
+
         public MainWindow(BaseMainWindowVM dataContext) : base(dataContext)
         {
             InitializeComponent();
+            CanRestoreWindow = true;
+        }
+
+        /// <summary>
+        /// Rereads the licence and its features, so the wizards and the licence page follow a
+        /// change made in the licence wizard.
+        /// </summary>
+        public override void UpdateLicense()
+        {
+            BaseApp.LicenseViewModel.RefreshLicenseInfo();
+            BaseApp.LicenseViewModel.RefreshFeatures(true);
+        }
+
+        protected override IntPtr WndProcVirtual(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+        {
+            if ((uint)msg == LicenseChangedMessage)
+                UpdateLicense();
+            return IntPtr.Zero;
         }
 
         private DTWizardHostBase Host => BaseMainWindowVM.WizardHost;
@@ -56,6 +80,8 @@ namespace DTClient.View
         private void ConvertImages_Click(object sender, RoutedEventArgs e) => Host.CreateConvertWizard(new StringCollection());
 
         private void License_Click(object sender, RoutedEventArgs e) => BaseMainWindowVM.CurrentContent = BaseApp.LicenseViewModel;
+
+        private void Update_Click(object sender, RoutedEventArgs e) => BaseApp.m_License.ShowUpdateAvailable();
         #endregion
 
         /// <summary>

@@ -37,6 +37,11 @@ namespace DotNetCommon.License
 
         public int PaidMajorVersion { get; private set; }
 
+        /// <summary>
+        /// Where the engine says the new version is had, when it reports one.
+        /// </summary>
+        public string UpdateUrl { get; private set; }
+
         public int TrialDaysLeft { get; private set; }
 
         /// <summary>
@@ -76,6 +81,7 @@ namespace DotNetCommon.License
             AdditionalLinkText = DSUtils.GetStringFromUshortArray(resultInfo.AdditionalURLText);
             AdditionalLinkUrl = DSUtils.GetStringFromUshortArray(resultInfo.AdditionalURL);
             PaidMajorVersion = resultInfo.PaidMajorVersion;
+            UpdateUrl = DSUtils.GetStringFromUshortArray(resultInfo.UpdateURL);
             TrialDaysLeft = resultInfo.TrialDaysLeft;
             ExistingPaidSerial = DSUtils.GetStringFromUshortArray(resultInfo.PaidSerial);
 

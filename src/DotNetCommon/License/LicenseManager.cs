@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using System.Windows;
 using DotNetCommon.Utils;
@@ -23,14 +24,15 @@ namespace DotNetCommon.License
 
         /// <summary>
         /// Checks the licence and shows the licence wizard when the result asks for it. When the
-        /// licence does not pass after the wizard, the application is shut down.
+        /// licence does not pass after the wizard, the process ends here, so nothing the caller
+        /// goes on to start runs.
         /// </summary>
         public TCheckingResultInfo CheckLicense(TCheckType checkType)
         {
             EngineHelper.DaemonEngine.CheckActivation(checkType, out TCheckingResultInfo resultInfo);
             if (ProcessCheckResult(ref resultInfo))
             {
-                Application.Current.Shutdown();
+                Environment.Exit(0);
             }
             return resultInfo;
         }
@@ -52,6 +54,20 @@ namespace DotNetCommon.License
                     }
                 }, false);
             });
+        }
+
+        /// <summary>
+        /// Shows the update page of the licence wizard, for the update the stored licence state
+        /// reports. When the licence does not pass after it, the process ends as in CheckLicense.
+        /// </summary>
+        public void ShowUpdateAvailable()
+        {
+            EngineHelper.DaemonEngine.CheckActivation(TCheckType.Offline, out TCheckingResultInfo resultInfo);
+            var licenseWizard = new LicenseWizard(ref resultInfo, Application.Current.MainWindow);
+            if (licenseWizard.DoModalUpdateAvailable())
+            {
+                Environment.Exit(0);
+            }
         }
 
         /// <summary>

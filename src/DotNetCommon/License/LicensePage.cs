@@ -331,6 +331,11 @@ namespace DotNetCommon.License
 
         public string BuyUrl => GetBuyUrl();
 
+        /// <summary>
+        /// The engine's link to the new version, for the update page.
+        /// </summary>
+        public string UpdateUrl => _licenseInfo?.UpdateUrl;
+
         #endregion
 
         #region BuyNow

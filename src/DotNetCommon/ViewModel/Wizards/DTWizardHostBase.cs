@@ -87,6 +87,12 @@ namespace DotNetCommon.ViewModel.Wizards
         /// </summary>
         public Thickness HelpCommandMargin => !BaseApp.IsUpdateAvailable() ? MIN_MARGIN : MAX_MARGIN;
 
+        /// <summary>
+        /// The main window's update button shows while this is true; it is raised together with
+        /// HelpCommandMargin.
+        /// </summary>
+        public bool IsUpdateAvailable => BaseApp.IsUpdateAvailable();
+
         public bool IsEraseInProgress
         {
             get => _isEraseInProgress;
@@ -104,8 +110,8 @@ namespace DotNetCommon.ViewModel.Wizards
         }
 
         /// <summary>
-        /// The command is created on first use and then reused. Its can-execute check always
-        /// returns true, so it never disables itself.
+        /// The command is created on first use and then reused. It can run only where
+        /// EraseCanExecute allows it.
         /// </summary>
         public ICommand EraseCommand => _erase ?? (_erase = new RelayCommand(() => Erase(), () => EraseCanExecute()));
 
@@ -128,6 +134,12 @@ namespace DotNetCommon.ViewModel.Wizards
                 // The progress page model is created before the erase starts because it is passed
                 // as the log handler that receives the engine's progress.
                 eraseProgressPageVM = new ProgressPageVM(CurrentWizard, ProjectType.EraseDisc);
+                // The progress text reaches the main window through TrayToolTipText.
+                eraseProgressPageVM.PropertyChanged += (s, a) =>
+                {
+                    if (a.PropertyName == nameof(ProgressPageVM.ProgressText))
+                        OnPropertyChanged(() => TrayToolTipText);
+                };
                 IsEraseInProgress = true;
                 IMediaManager mediaManager = EngineHelper.DaemonEngine.GetMediaManager();
                 IEraseParameters parameters;
@@ -144,7 +156,14 @@ namespace DotNetCommon.ViewModel.Wizards
             }
         }
 
-        private bool EraseCanExecute() => true;
+        /// <summary>
+        /// Quick erase belongs to the device pages of the disc-burn wizards, and needs their
+        /// licence feature as EraseDiscWizard does.
+        /// </summary>
+        private bool EraseCanExecute() =>
+            CurrentWizard != null && CurrentWizard.CurrentPage?.Model is DeviceInfo && CurrentWizard.IsWizardUnlocked &&
+            (CurrentWizard.WizardType == ProjectType.BurnImage || CurrentWizard.WizardType == ProjectType.BurnData ||
+             CurrentWizard.WizardType == ProjectType.BurnAudio);
 
         /// <summary>
         /// The wizard panel shows while a wizard is current.
@@ -152,7 +171,7 @@ namespace DotNetCommon.ViewModel.Wizards
         public Visibility VisibilityWizardPanel => _currentWizard != null ? Visibility.Visible : Visibility.Collapsed;
 
         /// <summary>
-        /// While a quick erase runs, the tray shows its progress text.
+        /// While a quick erase runs, its progress text; the main window shows it.
         /// </summary>
         public string TrayToolTipText => IsEraseInProgress ? eraseProgressPageVM.ProgressText : string.Empty;
 
@@ -163,7 +182,11 @@ namespace DotNetCommon.ViewModel.Wizards
             EventAggregator.OnHideWizardPanel += OnHideWizardPanel;
             EventAggregator.OnShowWizardPanel += OnShowWizardPanel;
             EventAggregator.OnWizardClosed += EventAggregator_OnWizardClosed;
-            EventAggregator.OnUpdateIsAvailable += (() => OnPropertyChanged("HelpCommandMargin"));
+            EventAggregator.OnUpdateIsAvailable += (() =>
+            {
+                OnPropertyChanged("HelpCommandMargin");
+                OnPropertyChanged("IsUpdateAvailable");
+            });
             // The quick erase's progress page reports its end as an erase operation.
             EventAggregator.OnWizardOperationFinished += (projectType, isCanceling, result) =>
             {
