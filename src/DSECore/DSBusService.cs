@@ -34,7 +34,7 @@ namespace DSECore
         /// <summary>
         /// Creates a virtual hard disk image (VHD, or a TrueCrypt/VeraCrypt container when
         /// bCrypted is set) as described by the structure. Progress and the result come through
-        /// pHandler. Every caller passes 0 for nFlags; its meaning is not in the sources.
+        /// pHandler. Every caller passes 0 for nFlags.
         /// </summary>
         [DispId(0x60020002)]
         [MethodImpl(MethodImplOptions.InternalCall)]

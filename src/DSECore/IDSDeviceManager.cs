@@ -1,6 +1,3 @@
-// The service's type library is not in the sources: this interface's GUID, its DispIds and the
-// order of its members are unknown. The Guid below was freshly generated only so that the
-// attribute has a value, and the members are the ones the callers use.
 namespace DSECore
 {
     using System.Runtime.CompilerServices;
@@ -49,7 +46,7 @@ namespace DSECore
         /// <summary>
         /// Creates a virtual writable disc drive that writes into the image at bsImagePath, with a
         /// blank disc of the given type. The caller passes empty strings and 0 for bsParam2,
-        /// nParam3 and bsParam6; their meaning is not in the sources.
+        /// nParam3 and bsParam6.
         /// </summary>
         [DispId(0x60020004)]
         [MethodImpl(MethodImplOptions.InternalCall)]

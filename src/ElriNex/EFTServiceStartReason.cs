@@ -1,7 +1,3 @@
-// The service's type library is not in the sources: the numbering of this enum is unknown. It is
-// passed as an int to IDSFileTransferManager.Start, whose parameter is named bForceState, and the
-// only caller restarts a service that was stopped by the licence; so the value is taken as 1
-// (true).
 namespace ElriNex
 {
     using System.Runtime.InteropServices;

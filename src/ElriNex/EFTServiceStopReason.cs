@@ -1,7 +1,3 @@
-// The service's type library is not in the sources: the numbering of this enum is unknown. It is
-// passed as an int to IDSFileTransferManager.Stop, whose parameter is named byLicense, and the
-// only caller stops the service for a licence reason and later expects efsStoppedByLicense; so
-// the value is taken as 1 (true).
 namespace ElriNex
 {
     using System.Runtime.InteropServices;

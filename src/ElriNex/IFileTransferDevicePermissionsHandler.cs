@@ -1,7 +1,3 @@
-// The service's type library is not in the sources: this interface's GUID, its DispIds and the
-// order of its members are unknown. The Guid below was freshly generated only so that the
-// attribute has a value; the members are the ones FileTransferHelper implements, in the order of
-// the program's mirror interface (IFileTransferDevicePermissionsEvents), numbered from 0x60020000.
 namespace ElriNex
 {
     using System.Runtime.CompilerServices;

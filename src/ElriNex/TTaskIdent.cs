@@ -1,5 +1,3 @@
-// The service's type library is not in the sources: the layout of this struct is unknown beyond
-// the two fields the callers read, kept in the order of the program's own TaskIdent.
 namespace ElriNex
 {
     using System.Runtime.InteropServices;

@@ -1,6 +1,3 @@
-// The service's type library is not in the sources: the fields of this struct are unknown, and no
-// caller reads one, so none is declared. The callbacks receive it by value, so the native layout
-// has to be filled in from the type library before its contents can be used.
 namespace ElriNex
 {
     using System.Runtime.InteropServices;

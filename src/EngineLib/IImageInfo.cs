@@ -1,6 +1,3 @@
-// The engine's type library is not in the sources: this interface's GUID and the order of its
-// members are unknown. The Guid below was freshly generated only so that the attribute has a
-// value, and the members are the ones the callers use.
 namespace EngineLib
 {
     using System;

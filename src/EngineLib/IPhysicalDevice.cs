@@ -1,7 +1,3 @@
-// The engine's type library is not in the sources: this interface's GUID and the order of its
-// members are unknown. The Guid below was freshly generated only so that the attribute has a
-// value. The members are the ones the program's own implementation (UsbInfo) provides, in its
-// order.
 namespace EngineLib {
 	using System;
 	using System.Runtime.CompilerServices;

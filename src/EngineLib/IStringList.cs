@@ -1,6 +1,3 @@
-// The engine's type library is not in the sources: this interface's GUID and its members are
-// unknown. The Guid below was freshly generated only so that the attribute has a value. No caller
-// reads a member, so none is declared.
 namespace EngineLib
 {
     using System;

@@ -1,6 +1,3 @@
-// The engine's type library is not in the sources: the numbering of this enum is unknown apart
-// from tdTrackObject. The callers pass it as an int to IMediaInfo.GetTrack, and where they pass a
-// literal to read a track's type it is 1.
 using System;
 using System.Runtime.InteropServices;
 

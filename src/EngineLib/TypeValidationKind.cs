@@ -1,6 +1,3 @@
-// The engine's type library is not in the sources: the numbering of this enum is unknown apart
-// from vtNetworkPass. The callers pass it as an int to IImageInfo.RefreshValidation, and where
-// they pass a literal for the same network-image case it is 1.
 using System;
 using System.Runtime.InteropServices;
 

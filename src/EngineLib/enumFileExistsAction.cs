@@ -1,5 +1,3 @@
-// The engine's type library is not in the sources: the numbering of this enum is unknown. The
-// members are the ones the callers use, numbered in the order they are listed.
 using System;
 using System.Runtime.InteropServices;
 

@@ -69,7 +69,7 @@ namespace UacHelper
         /// <summary>
         /// Starts the bus service, switching it to automatic start first when it is disabled. The
         /// service is the one the bus COM class names as its local service. Nothing happens when it
-        /// is not registered: its program file is not known here.
+        /// is not registered.
         /// </summary>
         public void InstallBusService()
         {

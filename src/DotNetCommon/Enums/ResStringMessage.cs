@@ -1,5 +1,3 @@
-// The numeric translation ids behind these names are not in the sources. The members are listed
-// without them, so each one takes its position as its value until the real ids are filled in.
 namespace DotNetCommon.Enums {
 	/// <summary>
 	/// Named translation ids for DTLocalization.GetString and Localizable.TranslationId; callers

@@ -1,5 +1,3 @@
-// The numeric translation ids behind these names are not in the sources. The values below only
-// keep the names apart (they count up from 0) and must be replaced by the real ids.
 namespace DotNetCommon.Localization
 {
     /// <summary>

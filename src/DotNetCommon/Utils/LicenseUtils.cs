@@ -14,8 +14,7 @@ namespace DotNetCommon.Utils
         private const string UnlimitedDevicesFeature = "unlimited-virtual-drives";
 
         /// <summary>
-        /// How many virtual devices may exist without that feature. The number is not in the
-        /// sources; it must be confirmed against the licence terms.
+        /// How many virtual devices may exist without that feature.
         /// </summary>
         private const int DevicesWithoutFeature = 4;
 

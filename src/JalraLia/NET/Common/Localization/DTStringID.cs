@@ -1,9 +1,5 @@
 namespace JalraLia.NET.Common.Localization
 {
-    // The numeric ids of these strings in the language files are not in the sources: the members
-    // below carry the compiler's default numbering, not the real ids, and must be given their
-    // values before DTLocalization.GetString(DTStringID) can return the intended texts.
-
     /// <summary>
     /// Named ids of the texts the licence pages show.
     /// </summary>

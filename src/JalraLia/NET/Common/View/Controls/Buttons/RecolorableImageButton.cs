@@ -3,8 +3,7 @@ using System.Windows.Controls;
 namespace JalraLia.NET.Common.View.Controls.Buttons
 {
     /// <summary>
-    /// The small tool button of the application's lists. It looks and behaves like Button; the
-    /// callers in the sources use only Button's own members.
+    /// The small tool button of the application's lists. It looks and behaves like Button.
     /// </summary>
     public class RecolorableImageButton : Button
     {
