@@ -8,12 +8,12 @@ namespace DotNetCommon.Tests
     public class ValidatorsTests
     {
         [Fact]
-        public void DestinationNeedsAFileNameInAnExistingFolder()
+        public void DestinationNeedsAFileNameAndMayBeInANewFolder()
         {
             var folder = Path.GetTempPath();
             Assert.Equal(0, Validators.ValidateDestinationImagePath(Path.Combine(folder, "new.iso")));
             Assert.Equal(8511, Validators.ValidateDestinationImagePath("new.iso"));
-            Assert.Equal(8511, Validators.ValidateDestinationImagePath(Path.Combine(folder, Path.GetRandomFileName(), "new.iso")));
+            Assert.Equal(0, Validators.ValidateDestinationImagePath(Path.Combine(folder, Path.GetRandomFileName(), "new.iso")));
             Assert.Equal(8511, Validators.ValidateDestinationImagePath(folder));
         }
 

@@ -44,8 +44,8 @@ namespace DotNetCommon.Utils
         }
 
         /// <summary>
-        /// A file to be written: a full path with a file name, valid characters, an existing folder,
-        /// and not the name of an existing folder.
+        /// A file to be written: a full path with a file name, valid characters, and not the name of
+        /// an existing folder. A missing folder passes; the pages create it before writing.
         /// </summary>
         public static int ValidateDestinationImagePath(string path)
         {
@@ -56,7 +56,7 @@ namespace DotNetCommon.Utils
                 var fileName = Path.GetFileName(path);
                 var directory = Path.GetDirectoryName(path);
                 if (string.IsNullOrEmpty(fileName) || fileName.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0
-                    || string.IsNullOrEmpty(directory) || !Directory.Exists(directory) || Directory.Exists(path))
+                    || string.IsNullOrEmpty(directory) || Directory.Exists(path))
                     return ID_INVALID_DESTINATION_PATH;
             }
             catch (Exception)

@@ -205,6 +205,31 @@ namespace DotNetCommon.View.WizardControls
         {
         }
 
+        /// <summary>
+        /// The rename box takes the keyboard as soon as an item enters edit mode, with the whole
+        /// name selected.
+        /// </summary>
+        private void RenameBox_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            var textBox = (TextBox) sender;
+            if (textBox.IsVisible)
+            {
+                textBox.Focus();
+                textBox.SelectAll();
+            }
+        }
+
+        /// <summary>
+        /// Return, Escape or a click elsewhere moves the focus away: the typed name is written to
+        /// the item, then its edit mode ends.
+        /// </summary>
+        private void RenameBox_LostFocus(object sender, RoutedEventArgs e)
+        {
+            var textBox = (TextBox) sender;
+            textBox.GetBindingExpression(TextBox.TextProperty)?.UpdateSource();
+            ((FSItem) textBox.DataContext).IsEditing = false;
+        }
+
         #endregion
 
         private List<object> GetICItemByMouseRect(Rect rectToSearch)

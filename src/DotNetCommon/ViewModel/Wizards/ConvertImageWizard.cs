@@ -45,6 +45,7 @@ namespace DotNetCommon.ViewModel.Wizards
 
                 // One item per source image, each written into the destination folder under its
                 // own name with the extension of the chosen format.
+                var pickedPaths = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                 foreach (ImageItem sourceItem in ConverterParamsVM.SourceItemsCollection)
                 {
                     IConvertParameters convertParameters;
@@ -52,9 +53,15 @@ namespace DotNetCommon.ViewModel.Wizards
                     convertParameters.SetSourceImage(sourceItem.Path);
 
                     // An existing file, such as the source itself when it already has the chosen
-                    // format, gets a numbered name instead of being overwritten.
+                    // format, gets a numbered name instead of being overwritten. No output exists
+                    // yet, so a name already picked for an earlier source of the same base name is
+                    // numbered on as well.
+                    string baseName = Path.GetFileNameWithoutExtension(sourceItem.Path);
                     string destImagePath = EngineHelper.CorrectPathAndGetUniqueFileName(
-                        Path.Combine(ConverterParamsVM.DestinationImagePath, Path.GetFileNameWithoutExtension(sourceItem.Path) + ConverterParamsVM.DestExtension));
+                        Path.Combine(ConverterParamsVM.DestinationImagePath, baseName + ConverterParamsVM.DestExtension));
+                    for (int i = 2; !pickedPaths.Add(destImagePath); i++)
+                        destImagePath = EngineHelper.CorrectPathAndGetUniqueFileName(
+                            Path.Combine(ConverterParamsVM.DestinationImagePath, baseName + "(" + i + ")" + ConverterParamsVM.DestExtension));
                     convertParameters.SetDestImagePath(destImagePath);
 
                     // Options the chosen format does not allow have already been cleared by the

@@ -53,7 +53,7 @@ namespace DotNetCommon.ViewModel.Wizards
 		{
 			// Only a completed, uncancelled grab that returned 0 and has adding to the catalog
 			// enabled goes on to touch the image catalog.
-			if (type != ProjectType.GrabFormatUSB || isCanceling || result != 0 || !_usbModel.IsAddToICEnabled)
+			if (type != ProjectType.GrabFormatUSB || !IsGrab || isCanceling || result != 0 || !_usbModel.IsAddToICEnabled)
 			{
 				return;
 			}

@@ -184,9 +184,20 @@ namespace DotNetCommon.ViewModel.Wizards
                             TasksToWait.Add(createPartitionTask);
                         }
 
-                        // Unlike the other branch, this one does not inspect the partition result.
-                        // The raw write starts even if partitioning failed or was cancelled.
+                        // As in the other branch, a failed or cancelled partition step finishes
+                        // the page with code 1 and nothing is written.
                         Task.WaitAll(TasksToWait.ToArray());
+                        if (createPartitionTask != null && !createPartitionTask.Result)
+                        {
+                            ThreadHelper.ExecuteInMainDispatcher(new Action(() =>
+                            {
+                                _progressPageVM.SetMaxStages(1);
+                                _progressPageVM.SetCurrentStage(1);
+                                _progressPageVM.OnSetProgress(100);
+                                _progressPageVM.OnFinish(1);
+                            }), true);
+                            return;
+                        }
                         Thread.Sleep(1000);
                         WriteImageInDDMode();
                     })).Start();

@@ -137,15 +137,15 @@ namespace DotNetCommon.ViewModel.Wizards.Base
 
         /// <summary>
         /// Moves back when the current page agrees; moving back from the first page leaves the
-        /// wizard for the main window.
+        /// wizard for the main window without asking the page.
         /// </summary>
         public void MoveToPreviousPage(bool skipPageCheck = false)
         {
             if (CurrentPage == null)
                 return;
-            if (!skipPageCheck && !CurrentPage.Model.MovePrevPageCommandExecute())
-                return;
             var index = pages.IndexOf(CurrentPage);
+            if (!skipPageCheck && index > 0 && !CurrentPage.Model.MovePrevPageCommandExecute())
+                return;
             CurrentPage.Model.OnHidePage();
             if (index > 0)
                 CurrentPage = pages[index - 1];
@@ -179,6 +179,12 @@ namespace DotNetCommon.ViewModel.Wizards.Base
         {
             return pages == null || pages.All(page => page.Model.CanClose(silent));
         }
+
+        /// <summary>
+        /// True while an operation of the wizard runs. It asks nothing and changes nothing, so a
+        /// drive change may read it from the engine's thread.
+        /// </summary>
+        public bool IsBusy => pages != null && pages.Any(page => page.Model is ProgressPageVM progress && progress.IsOperationInProgress);
 
         public virtual void Destroy()
         {
@@ -279,10 +285,11 @@ namespace DotNetCommon.ViewModel.Wizards.Base
         public ICommand SaveProfileCommand => _saveProfileCommand ?? (_saveProfileCommand = new RelayCommand(SaveProfile));
 
         /// <summary>
-        /// Collects every page's settings and writes them to the file the user picks.
+        /// Collects every page's settings afresh and writes them to the file the user picks.
         /// </summary>
         private void SaveProfile()
         {
+            Preferences.Clear();
             foreach (var page in pages)
                 page.Model.SaveToProfile();
             var dialog = new WizardProfileDialog(Preferences.GetUIPreferencesList(WizardType), WizardType.ToString()) { Owner = WizardWindow };

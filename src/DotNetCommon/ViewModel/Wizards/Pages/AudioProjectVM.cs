@@ -1636,7 +1636,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 case (1):
                     sortExpression = (x => x.Name);
                     break;
-                case (2):
+                case (3):
                     sortExpression = (x => x.Duration);
                     break;
             }

@@ -896,11 +896,8 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
         private void CheckIsDDMode()
         {
             string extention = Path.GetExtension((_imagePath.Trim().ToLower()));
-            // Only .img and .bin turn DD mode on. Other extensions never turn it off here.
-            if ((extention == ".img") || (extention == ".bin"))
-            {
-                IsDDMode = true;
-            }
+            // DD mode follows the chosen image: on for .img and .bin, off for any other.
+            IsDDMode = (extention == ".img") || (extention == ".bin");
         }
 
         private void RecalculateImageSize()

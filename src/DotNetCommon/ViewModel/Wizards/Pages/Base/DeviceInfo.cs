@@ -656,9 +656,9 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Base
         {
             Tracer.TraceWrite("OnDeviceChanged: " + Wizard.WizardType.ToString());
 
-            // Device changes are ignored while the wizard cannot close or is on its last page. The
+            // Device changes are ignored while the wizard is busy or is on its last page. The
             // work is marshalled to the UI dispatcher because the event arrives from the engine.
-            if (Wizard.CanClose() && Wizard.CurrentPage != Wizard.LastPage)
+            if (!Wizard.IsBusy && Wizard.CurrentPage != Wizard.LastPage)
             {
                 CurrDispatcher.Invoke(DispatcherPriority.Normal, (ThreadStart)(delegate
                 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
@@ -77,9 +78,12 @@ namespace JalraLia.NET.Common.View.Controls
 
         private void OnMouseDown(object sender, MouseButtonEventArgs e)
         {
-            // Only a press on empty space starts a rectangle; presses on items stay with the list.
+            // Only a press on empty space starts a rectangle; presses on items stay with the list,
+            // those on the scroll bar or the column headers with them.
             Point point = e.GetPosition(_itemsControl);
-            if (VisualTreeHelperExt.HitTestTreeViewItem(_itemsControl, point) != null)
+            if (VisualTreeHelperExt.HitTestTreeViewItem(_itemsControl, point) != null
+                || VisualTreeHelperExt.GetItemByMousePoint(_itemsControl, point, typeof(ScrollBar)) != null
+                || VisualTreeHelperExt.GetItemByMousePoint(_itemsControl, point, typeof(GridViewHeaderRowPresenter)) != null)
                 return;
             _startPoint = point;
             _isMouseDown = true;
