@@ -9,9 +9,7 @@ namespace DotNetCommon.Utils
 {
     /// <summary>
     /// Checks of paths, sizes and labels entered on wizard pages. The int checks return 0 when the
-    /// value passes and otherwise the translation id of the message to show. The sources hold no
-    /// table of these ids: where a caller shows an id for the same failure (8511, 4438, 8725) that
-    /// one is used; the FAT32 and label ids are placeholders.
+    /// value passes and otherwise the translation id of the message to show.
     /// </summary>
     public static class Validators
     {
