@@ -573,8 +573,8 @@ namespace DotNetCommon.AdminRightsFeatures
 
 
         /// <summary>
-        /// Starts at Ok, so a failed ping still returns Ok after the message; only a start failure
-        /// reports UserCanceled.
+        /// Starts at Ok; a failed ping reports UserCanceled after the message, as does a start
+        /// failure.
         /// </summary>
         public GenericUacOperationResult AddMountPoint(string volumeName, string mountPoint)
         {
@@ -593,6 +593,7 @@ namespace DotNetCommon.AdminRightsFeatures
                     }
                     else
                     {
+                        result = GenericUacOperationResult.UserCanceled;
                         DTMessageBox.Show(string.Format(DTLocalization.GetString(6527), "UAC", "DAEMON Tools Lite"),
                             MessageBoxButton.OK,
                             MessageBoxImage.Error);
@@ -606,7 +607,7 @@ namespace DotNetCommon.AdminRightsFeatures
             return result;
         }
         /// <summary>
-        /// Same result rules as AddMountPoint: a failed ping returns Ok and a start failure returns
+        /// Same result rules as AddMountPoint: a failed ping or a start failure returns
         /// UserCanceled.
         /// </summary>
         public GenericUacOperationResult DeleteMountPoint(string mountPoint)
@@ -626,6 +627,7 @@ namespace DotNetCommon.AdminRightsFeatures
                     }
                     else
                     {
+                        result = GenericUacOperationResult.UserCanceled;
                         DTMessageBox.Show(string.Format(DTLocalization.GetString(6527), "UAC", "DAEMON Tools Lite"),
                              MessageBoxButton.OK,
                              MessageBoxImage.Error);
