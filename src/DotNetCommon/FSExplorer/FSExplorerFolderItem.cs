@@ -63,13 +63,13 @@ namespace DotNetCommon.FSExplorer
 
 
         /// <summary>
-        /// Without virtualization, the whole subtree is listed from the constructor. The task is
-        /// not awaited, so the constructor can return before any children exist.
+        /// Without virtualization, the root lists the whole subtree from its constructor. The task
+        /// is not awaited, so the constructor can return before any children exist.
         /// </summary>
         public FSExplorerFolderItem(string path, FSExplorerFolderItem parent, int indentationLevel, bool isVirtualizationEnabled = false) : base(path, parent, indentationLevel)
         {
             IsVirtualizationEnabled = isVirtualizationEnabled;
-            if(!IsVirtualizationEnabled)
+            if(!IsVirtualizationEnabled && parent == null)
                 RefreshViewAndChildren();
         }
         /// <summary>
@@ -104,6 +104,8 @@ namespace DotNetCommon.FSExplorer
         /// </summary>
         public async Task CheckChildren()
         {
+            if (Children == null)
+                return;
             foreach (var item in Children)
             {
                 if(item.IsFolder)
@@ -140,6 +142,8 @@ namespace DotNetCommon.FSExplorer
         public bool IsAnyChildrenChecked()
         {
             var res = false;
+            if (Children == null)
+                return false;
             foreach (var item in Children)
             {
                 if (item.IsFolder)
