@@ -51,7 +51,10 @@ namespace DotNetCommon.FSExplorer
 
             // Gives the transport a back reference so code holding only the transport can reach
             // this control.
-            explorerTreeView.FSExplorerTransportForVM.FSExplorerTreeView = explorerTreeView; 
+            if (e.NewValue is FSExplorerTransportForVM transport)
+            {
+                transport.FSExplorerTreeView = explorerTreeView;
+            }
         }
 
         public FSExplorerTransportForVM FSExplorerTransportForVM
