@@ -21,9 +21,9 @@ namespace DotNetCommon.Utils
 
 			var itemContainer=parentContainer.ItemContainerGenerator.ContainerFromItem(head) as TreeViewItem;
 
-			// A container with no children is the target node and gets selected, even if entries
-			// remain in path.
-			if (itemContainer!=null && itemContainer.Items.Count==0)
+			// A container with no children, or the last one in path, is the target node and gets
+			// selected, even if entries remain in path.
+			if (itemContainer!=null && (itemContainer.Items.Count==0 || tail.Count==0))
 			{
 				itemContainer.IsSelected=true;
 				// The non-public Select(true) is called through reflection so the tree updates its
@@ -34,13 +34,16 @@ namespace DotNetCommon.Utils
 			else
 			if (itemContainer!=null)
 			{
-				// Child containers may not exist until the node is generated. The handler is never
-				// removed, so it runs again on every later status change.
+				// Child containers may not exist until the node is generated. The handler removes
+				// itself once the containers have been generated.
 				if (itemContainer.ItemContainerGenerator.Status!=GeneratorStatus.ContainersGenerated)
 				{
 					EventHandler handler=null;
 					handler=delegate(object sender, EventArgs e)
 					{
+						if (itemContainer.ItemContainerGenerator.Status!=GeneratorStatus.ContainersGenerated)
+							return;
+						itemContainer.ItemContainerGenerator.StatusChanged-=handler;
 						SelectItem(itemContainer, tail);
 					};
 					itemContainer.ItemContainerGenerator.StatusChanged+=handler;
