@@ -328,8 +328,8 @@ namespace DotNetCommon.Utils
         {
             string mask = "";
 
-            // All dots are removed, so ".mds" and "mds" give the same result.
-            extension = extension.Replace(".", "");
+            // Leading dots are removed, so ".mds" and "mds" give the same result.
+            extension = extension.TrimStart('.');
 
             switch (extension)
             {
