@@ -358,7 +358,7 @@ namespace DotNetCommon.Utils.FileTransfer
                 // Passing ProgressType.AllTasks as the id removes every entry for this handler
                 // whatever task it was registered for; otherwise only the exact handler and id
                 // pair goes.
-                _taskProgressEventHandlers.RemoveAll((kvp) => kvp.Key == handler && (kvp.Value == taskId || taskId == Convert.ToInt32(ProgressType.AllTasks)));
+                _taskProgressEventHandlers = _taskProgressEventHandlers.Where((kvp) => !(kvp.Key == handler && (kvp.Value == taskId || taskId == Convert.ToInt32(ProgressType.AllTasks)))).ToList();
             }
         }
 
@@ -366,7 +366,7 @@ namespace DotNetCommon.Utils.FileTransfer
         {
             lock (_fileProgressEventHandlerLock)
             {
-                _fileProgressEventHandlers.RemoveAll((kvp) => kvp.Key == handler && (kvp.Value == taskId || taskId == Convert.ToInt32(ProgressType.AllTasks)));
+                _fileProgressEventHandlers = _fileProgressEventHandlers.Where((kvp) => !(kvp.Key == handler && (kvp.Value == taskId || taskId == Convert.ToInt32(ProgressType.AllTasks)))).ToList();
             }
         }
 
@@ -374,7 +374,7 @@ namespace DotNetCommon.Utils.FileTransfer
         {
             lock (_filePreciseProgressEventHandlerLock)
             {
-                _filePreciseProgressEventHandlers.RemoveAll((kvp) => kvp.Key == handler && (kvp.Value == taskId || taskId == Convert.ToInt32(ProgressType.AllTasks)));
+                _filePreciseProgressEventHandlers = _filePreciseProgressEventHandlers.Where((kvp) => !(kvp.Key == handler && (kvp.Value == taskId || taskId == Convert.ToInt32(ProgressType.AllTasks)))).ToList();
             }
         }
 
