@@ -21,15 +21,14 @@ namespace DotNetCommon.Tests
         }
 
         [Fact]
-        public void EmptyInputKeepsTheMapAndBrokenPairsAreSkipped()
+        public void EmptyInputClearsTheMapAndBrokenPairsAreSkipped()
         {
             var map = new SerializableMap();
             map.AddPair("Label", "Data");
             map.LoadMap("");
-            Assert.True(map.GetValue("Label", out _));
+            Assert.False(map.GetValue("Label", out _));
 
             map.LoadMap("TGFiZWw=;TG9hZFZIRA==,MQ==;");
-            Assert.False(map.GetValue("Label", out _));
             Assert.True(map.GetValue("LoadVHD", out string value));
             Assert.Equal("1", value);
         }

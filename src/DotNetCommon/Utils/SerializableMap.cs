@@ -58,8 +58,8 @@ namespace DotNetCommon.Utils
 
         public void		         LoadMap(string sMap)
         {
-            // Null or empty input returns early and does not clear the current entries.
-            if (string.IsNullOrEmpty(sMap))
+            // Null input returns early and does not clear the current entries.
+            if (sMap == null)
                 return;
 
             m_Map.Clear();
