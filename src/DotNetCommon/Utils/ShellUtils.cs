@@ -151,10 +151,9 @@ namespace DotNetCommon.Utils
 				var strFolderLower = folder.ToLower();
 				foreach (FolderItem item in objShell.Items())
 				{
-					// This is a substring match that ignores case, so pinned folders whose path
-					// contains this one, such as subfolders or "C:\x2" for "C:\x", are unpinned as
-					// well.
-					if (item.Path.ToLower().Contains(strFolderLower))
+					// This is a whole-path match that ignores case and trailing separators, so
+					// subfolders or "C:\x2" for "C:\x" stay pinned.
+					if (item.Path.TrimEnd('\\').TrimEnd('/').ToLower()==strFolderLower)
 					{
 						item.InvokeVerb("unpinfromhome");
 					}
