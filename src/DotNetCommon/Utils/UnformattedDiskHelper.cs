@@ -89,8 +89,11 @@ namespace DotNetCommon.Utils
                                 IntPtr.Zero) == 0) // OVERLAPPED structure
             {
                 Tracer.TraceWrite("DeviceIoControl failed with error: " + Marshal.GetLastWin32Error(), false);
+                safeHandle.Dispose();
                 return totalSize;
             }
+
+            safeHandle.Dispose();
 
             DiskGeometry disk = (DiskGeometry)Marshal.PtrToStructure(
                         geometryPtr, typeof(DiskGeometry));
