@@ -231,14 +231,13 @@ namespace DotNetCommon.View.WizardControls
       int H = 0; int M = 0; int S = 0;
       if (arr.Length == 3)
       {
-        H = int.Parse(arr[0]);
-        M = int.Parse(arr[1]);
-        S = int.Parse(arr[2]);
+        if (!int.TryParse(arr[0], out H) || !int.TryParse(arr[1], out M) || !int.TryParse(arr[2], out S))
+          return false;
       }
       else
       {
-        M = int.Parse(arr[0]);
-        S = int.Parse(arr[1]);
+        if (!int.TryParse(arr[0], out M) || !int.TryParse(arr[1], out S))
+          return false;
       }
       if (H >= 24 || M >= 60 || S >= 60)
         return false;
@@ -382,7 +381,7 @@ namespace DotNetCommon.View.WizardControls
       {
         // Columns 0 and 3 are not editable, so F2 moves the current cell to the second selected
         // cell first.
-        if (AudioListView.CurrentCell.Column.DisplayIndex == 0 || AudioListView.CurrentCell.Column.DisplayIndex == 3)
+        if (AudioListView.CurrentCell.Column != null && (AudioListView.CurrentCell.Column.DisplayIndex == 0 || AudioListView.CurrentCell.Column.DisplayIndex == 3))
           AudioListView.CurrentCell = AudioListView.SelectedCells[1];
         AudioListView.IsReadOnly = false;
         AudioListView.BeginEdit();
