@@ -201,10 +201,13 @@ namespace DotNetCommon.View.WizardControls
 
         private void lvSourceImageFiles_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // Clears the selection on every left click before the list applies the click, so the
-            // view model never keeps items the list no longer shows as selected.
-            lvSourceImageFiles.SelectedItems.Clear();
-            _dataContext.DeSelectAll();
+            // Clears the selection on a plain left click (no Ctrl or Shift) before the list applies
+            // the click, so the view model never keeps items the list no longer shows as selected.
+            if ((Keyboard.Modifiers & (ModifierKeys.Control | ModifierKeys.Shift)) == ModifierKeys.None)
+            {
+                lvSourceImageFiles.SelectedItems.Clear();
+                _dataContext.DeSelectAll();
+            }
         }
 
         private void lvSourceImageFiles_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
