@@ -116,9 +116,9 @@ namespace DotNetCommon.ViewModel.FileSystem
                     SHFILEINFO shinfo = new SHFILEINFO();
                     // Only existing paths are queried. Otherwise shinfo stays zeroed, hIcon is
                     // zero and nothing is created.
-                    if (File.Exists(Name))
+                    if (File.Exists(FullPath ?? Name))
                     {
-                        IntPtr res = SHGetFileInfo(Name, 0, ref shinfo, (uint)Marshal.SizeOf(shinfo), SHGFI_ICON | SHGFI_SMALLICON);
+                        IntPtr res = SHGetFileInfo(FullPath ?? Name, 0, ref shinfo, (uint)Marshal.SizeOf(shinfo), SHGFI_ICON | SHGFI_SMALLICON);
                     }
 
                     if ((shinfo.hIcon != IntPtr.Zero) || ((int)shinfo.hIcon != 0))
