@@ -264,12 +264,13 @@ namespace DotNetCommon.ViewModel.FileSystem
         private FSItem prevMarkedBootItem;
         /// <summary>
         /// The engine is told about the new boot image before the UI flags change. Marking the item
-        /// that is already the boot item flips its flag in the UI, but the engine is still given
-        /// that same node again.
+        /// that is already the boot item flips its flag in the UI, and the engine's boot image is
+        /// cleared or set to match.
         /// </summary>
         public void MarkItemAsBoot(FSItem item)
         {
-            _projectTree.SetBootImage(0, item.fsItem);
+            bool unmark = prevMarkedBootItem == item && item.IsMarkedAsBoot;
+            _projectTree.SetBootImage(0, unmark ? null : item.fsItem);
             if (prevMarkedBootItem != null)
             {
                 if (prevMarkedBootItem == item)
