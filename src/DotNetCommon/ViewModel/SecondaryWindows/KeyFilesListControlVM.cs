@@ -23,7 +23,7 @@ namespace DotNetCommon.ViewModel.SecondaryWindows
                 if (_keyFilesItemsControlCollection == value)
                     return;
                 _keyFilesItemsControlCollection = value;
-                OnPropertyChanged("KeyFilesItemsCollection");
+                OnPropertyChanged("KeyFilesItemsControlCollection");
             }
         }
         #endregion
