@@ -100,6 +100,7 @@ namespace DotNetCommon.ViewModel.Wizards
                         catch (COMException)
                         {
                             BaseDSServiceApp.OnServiceStopped();
+                            manualResetTimer.Set();
                         }
 
                         // Waits with no timeout for the create to report completion; the mount
