@@ -55,7 +55,7 @@ namespace DotNetCommon.ViewModel.Wizards
                 SetProgressDetailsDictionary();
             }
 
-            base.OnShowPage(newPageViewAndModelPair);
+            base.OnShowPage(newPageViewAndModelPair, oldPageViewAndModelPair);
         }
 
         /// <summary>
