@@ -23,6 +23,20 @@ namespace DotNetCommon.Tests
         }
 
         [Fact]
+        public void EndOrCancelWithoutAnOpenEditChangesNothing()
+        {
+            var track = new AudioData { Index = 1, Name = "Intro", Author = "Band", Pause = "2" };
+            track.EndEdit();
+            track.BeginEdit();
+            track.Name = "Outro";
+            track.EndEdit();
+            track.CancelEdit();
+
+            Assert.Equal(new object[] { 1, "Outro", "Band", "2" },
+                new object[] { track.Index, track.Name, track.Author, track.Pause });
+        }
+
+        [Fact]
         public void StartedTrackAsksToBeScrolledIntoView()
         {
             var track = new AudioData();

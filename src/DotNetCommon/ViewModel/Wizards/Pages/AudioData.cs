@@ -162,6 +162,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
         /// </summary>
         public void CancelEdit()
         {
+            if (!IsEditMode || _copy == null) return;
             Index = _copy.Index;
             Name = _copy.Name;
             Author = _copy.Author;
@@ -172,6 +173,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
 
         public void EndEdit()
         {
+            if (!IsEditMode || _copy == null) return;
             // Only Name is kept in the snapshot here; the other three snapshot fields are cleared.
             _copy.Index =0;
             _copy.Name = Name;
