@@ -591,6 +591,15 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                                                  new ThreadStart(() => RecalcPauses(false)));
         }
 
+        private int AddCueInListCounted(int nIndex, string filename)
+        {
+            int countBefore = 0, countAfter = 0;
+            ThreadHelper.ExecuteInMainDispatcher(() => { m_AudioList.Count(out countBefore); });
+            AddCueInList(nIndex, filename);
+            ThreadHelper.ExecuteInMainDispatcher(() => { m_AudioList.Count(out countAfter); });
+            return countAfter - countBefore;
+        }
+
         private void ImportAudioImage(string imageFileName)
         {
             ThreadHelper.ExecuteInMainDispatcher(() =>
@@ -681,11 +690,13 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                             // track from the cue sheet and not as a single file.
                             if (currFile.Extension == ".cue")
                             {
-                                AddCueInList(nCount, filename);
+                                nCount += AddCueInListCounted(nCount, filename);
                             }
                             else if (File.Exists(currFile.FullName.Replace(currFile.Extension, ".cue")))
                             {
-                                AddCueInList(nCount, currFile.FullName.Replace(currFile.Extension, ".cue"));
+                                string cueName = currFile.FullName.Replace(currFile.Extension, ".cue");
+                                if (!listFiles.Any(f => string.Equals(f.FullName, cueName, StringComparison.OrdinalIgnoreCase)))
+                                    nCount += AddCueInListCounted(nCount, cueName);
                             }
                             else if (currFile.Extension != ".flac"
                                 && currFile.Extension != ".ape"
@@ -1659,15 +1670,24 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             // the clear-and-refill does not reset the player slider.
             _mIsSorting = true;
 
+            var oldOrder = ListViewAudio.ToList();
+            var oldPauses = new List<int>();
+            for (int t = 0; t < oldOrder.Count; t++)
+            {
+                m_AudioList.GetItem(t, out _, out _, out _, out int pause, out _, out _);
+                oldPauses.Add(pause);
+            }
+
             ListViewAudio.Clear();
-            // The engine list is rebuilt in the sorted order. Pauses are not re-applied here, so
-            // after sorting each track's engine pause comes only from AddFile.
+            // The engine list is rebuilt in the sorted order, and each track's pause is re-applied
+            // from the values read before the rebuild.
             m_AudioList.DeleteAll();
             for (int t = 0; t < sortedCollection.Count; t++)
             {
                 ListViewAudio.Add(sortedCollection[t]);
                 m_AudioList.AddFile(sortedCollection[t].Name, sortedCollection[t].FileName, sortedCollection[t].StartPos, sortedCollection[t].FileSize);
                 m_AudioList.SetAuthor(t, sortedCollection[t].Author);
+                m_AudioList.SetPause(t, oldPauses[oldOrder.IndexOf(sortedCollection[t])]);
             }
 
             _mIsSorting = false;
