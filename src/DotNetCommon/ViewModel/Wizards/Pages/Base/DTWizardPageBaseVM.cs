@@ -150,6 +150,8 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Base
                 ErrorMessageImage = LinkedViewModelVM.ErrorMessageImage;
                 ErrorDescription.TranslationId = LinkedViewModelVM.ErrorDescription.TranslationId;
                 ErrorText.TranslationId = LinkedViewModelVM.ErrorText.TranslationId;
+                ErrorText.Value = LinkedViewModelVM.ErrorText.Value;
+                ErrorText.FormatString = LinkedViewModelVM.ErrorText.FormatString;
                 return false;
             }
 
