@@ -565,8 +565,8 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Base
             // reported media never shows as finalized.
             if (!string.IsNullOrEmpty(MediaTypeStr))
             {
-                if (UsedSpace > 0 && FreeSpace == 0 && (Wizard.WizardType != ProjectType.GrabImage ||
-                    Wizard.WizardType != ProjectType.BurnData || 
+                if (UsedSpace > 0 && FreeSpace == 0 && (Wizard.WizardType != ProjectType.GrabImage &&
+                    Wizard.WizardType != ProjectType.BurnData &&
                     Wizard.WizardType != ProjectType.BurnAudio))
                 {
                     InfoPanelStatus = DiscInfoPanelStatus.FinalizedShow;
