@@ -749,13 +749,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Base
             // A handler is added on every call, and the field is replaced later in this method.
             // The handler keeps the selection valid when the selected entry is removed: it falls
             // back to the first entry, or to null when the list is empty.
-            physicalDevicesCollection.CollectionChanged += (object sender, NotifyCollectionChangedEventArgs args) =>
-            {
-                if (args.Action == NotifyCollectionChangedAction.Remove && !PhysicalDevices.Contains(CurrentPhysicalDevice))
-                {
-                    CurrentPhysicalDevice = PhysicalDevices.FirstOrDefault();
-                }
-            };
+            physicalDevicesCollection.CollectionChanged += OnPhysicalDevicesCollectionChanged;
 
             // A locked wizard gets an empty list. The handler is still attached before this
             // return.
@@ -812,9 +806,18 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Base
                 else
                     CurrentPhysicalDevice = physicalDevicesCollection[BaseApp.CurrentDevice];
             }
-            // Rebuilding the collection swaps in a new collection object. The CollectionChanged
-            // handler added above stays on the previous collection.
+            // Rebuilding the collection swaps in a new collection object, so the selection guard
+            // is attached to the new collection as well.
             physicalDevicesCollection = new ObservableCollection<ViewModelItemIPhysicalDevice>(PhysicalDevices.OrderBy(device => device.DisplayName));
+            physicalDevicesCollection.CollectionChanged += OnPhysicalDevicesCollectionChanged;
+        }
+
+        private void OnPhysicalDevicesCollectionChanged(object sender, NotifyCollectionChangedEventArgs args)
+        {
+            if (args.Action == NotifyCollectionChangedAction.Remove && !PhysicalDevices.Contains(CurrentPhysicalDevice))
+            {
+                CurrentPhysicalDevice = PhysicalDevices.FirstOrDefault();
+            }
         }
         #endregion
 
@@ -1132,17 +1135,17 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Base
         {
             get
             {
-                // The getter derives the mode from NeedErase, so the stored field only acts as a
-                // change guard in the setter.
+                // The getter derives the mode from NeedErase; the stored field only keeps the
+                // last value set.
                 return NeedErase ? ProjectContinuationMode.New : ProjectContinuationMode.Continue;
             }
             set
             {
-                if (_currentProjectContinuationMode == value)
+                if (CurrentProjectContinuationMode == value)
                     return;
 
                 _currentProjectContinuationMode = value;
-                NeedErase = CurrentProjectContinuationMode == ProjectContinuationMode.New;
+                NeedErase = value == ProjectContinuationMode.New;
 
                 OnPropertyChanged("CurrentProjectContinuationMode");
             }
