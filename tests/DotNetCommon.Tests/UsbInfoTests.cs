@@ -15,7 +15,7 @@ namespace DotNetCommon.Tests
 
             var deviceInfo = Call(usb, "IPhysicalDevice", "GetDeviceInfo", 0);
             Assert.Equal("Stick", Call(deviceInfo, "IDeviceInfo", "GetDiskTypeStr"));
-            Assert.Equal(1, Call(deviceInfo, "IDeviceInfo", "GetDiskIsBlank"));
+            Assert.Equal(0, Call(deviceInfo, "IDeviceInfo", "GetDiskIsBlank"));
             Assert.Equal(drive.TotalSize - drive.AvailableFreeSpace,
                 Call(Call(deviceInfo, "IDeviceInfo", "GetMediaInfo"), "IMediaInfo", "GetSize"));
             Assert.Equal("USB Unknown", Call(Call(new UsbInfo(drive), "IPhysicalDevice", "GetDeviceInfo", 0), "IDeviceInfo", "GetDiskTypeStr"));

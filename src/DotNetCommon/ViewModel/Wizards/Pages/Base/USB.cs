@@ -164,11 +164,11 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Base
             }
 
             /// <summary>
-            /// Here 0 marks a drive as blank when all of its space is free. Any used byte gives 1.
+            /// Here 1 marks a drive as blank when all of its space is free. Any used byte gives 0.
             /// </summary>
             public int GetDiskIsBlank()
             {
-                return _usbInfo.TotalSize == _usbInfo.TotalFreeSpace ? 0 : 1;
+                return _usbInfo.TotalSize == _usbInfo.TotalFreeSpace ? 1 : 0;
             }
 
             public int GetDiskIsWritable()
