@@ -695,12 +695,12 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 var lFileSize = imageItem.lSize;
                 if (IsSplitFileChecked)
                 {
-                    // With splitting on, the size checked against the FAT32 limit is the larger of
-                    // one split part and the remainder after the first part. Example: SplitSize
-                    // 700 and a 2000 MB image give max(700 MB, 1300 MB) = 1300 MB. The
+                    // With splitting on, the size checked against the FAT32 limit is the largest
+                    // part, which is one split part or the whole image if it is smaller. Example:
+                    // SplitSize 700 and a 2000 MB image give min(700 MB, 2000 MB) = 700 MB. The
                     // multiplication is done in uint, so a SplitSize of 4096 or more wraps to a
                     // smaller value before the cast to long.
-                    lFileSize = Math.Max((long)(SplitSize * 1024u * 1024u), lFileSize - SplitSize * 1024u * 1024u);
+                    lFileSize = Math.Min((long)(SplitSize * 1024u * 1024u), lFileSize);
                 }
                 var errorTextId = Validators.ValidateFat32DestinationImageSize(DestinationImagePath, lFileSize);
                 if (errorTextId != 0)
