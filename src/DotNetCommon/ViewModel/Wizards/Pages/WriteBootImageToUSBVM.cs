@@ -698,7 +698,8 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             // of the current user session.
             if (GetUNCPath(ImagePath,out uncPath))
             {
-                ImagePath = uncPath;
+                _imagePath = uncPath;
+                OnPropertyChanged("ImagePath");
             }
 
             int attempt = 0;
