@@ -44,9 +44,15 @@ namespace DotNetCommon.ViewModel.Wizards
 		public GrabFormatUSBWizard(DTWizardHostBase wizardModel)
 			: base(wizardModel, ProjectType.GrabFormatUSB)
 		{
-			// The handler is added here and never removed, so it sees every finished operation;
+			// The handler is added here and removed in Destroy, so it sees every finished operation;
 			// OnOperationFinished ignores any project type other than GrabFormatUSB.
 			EventAggregator.OnWizardOperationFinished += OnOperationFinished;
+		}
+
+		public override void Destroy()
+		{
+			base.Destroy();
+			EventAggregator.OnWizardOperationFinished -= OnOperationFinished;
 		}
 
 		public void OnOperationFinished(ProjectType type, bool isCanceling, int result)

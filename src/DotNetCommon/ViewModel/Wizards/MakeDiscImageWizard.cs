@@ -44,9 +44,15 @@ namespace DotNetCommon.ViewModel.Wizards
 		public MakeDiscImageWizard(DTWizardHostBase wizardModel)
 			: base(wizardModel, ProjectType.GrabImage)
 		{
-			// The handler is never removed; it checks grabParameters, so events raised before any
-			// grab has started are ignored.
+			// The handler is removed in Destroy; it checks grabParameters, so events raised before
+			// any grab has started are ignored.
 			EventAggregator.OnMakeDiscImageFinished += EventAggregator_OnMakeDiscImageSucceded;
+		}
+
+		public override void Destroy()
+		{
+			base.Destroy();
+			EventAggregator.OnMakeDiscImageFinished -= EventAggregator_OnMakeDiscImageSucceded;
 		}
 
 		protected override void CreatePages()

@@ -30,9 +30,15 @@ namespace DotNetCommon.ViewModel.Wizards
 
         public ProtectedDataWizard(DTWizardHostBase wizardModel) : base(wizardModel, ProjectType.WriteProtectedData)
         {
-            // Subscribed for the wizard's lifetime; the handler reads the device page, so it
+            // Subscribed until Destroy; the handler reads the device page, so it
             // relies on CreatePages having run before a write finishes.
             EventAggregator.OnWriteProtectedDataFinished += OnWriteProtectedDataFinishedParams;
+        }
+
+        public override void Destroy()
+        {
+            base.Destroy();
+            EventAggregator.OnWriteProtectedDataFinished -= OnWriteProtectedDataFinishedParams;
         }
 
         public void OnWriteProtectedDataFinishedParams(DTWizardBase Wizard, bool isCanceling, int result)
