@@ -9,7 +9,7 @@ namespace IWshRuntimeLibrary
 	/// Late-bound COM view of the Script Host shortcut; calls go through the DispIds, so each
 	/// DispId must match the type library.
 	/// </summary>
-	[Guid("F935DC23-1CF0-11D0-ADB9-00C04FD58A0B"), DefaultMember("FullName"), ComImport]
+	[Guid("F935DC23-1CF0-11D0-ADB9-00C04FD58A0B"), DefaultMember("FullName"), ComImport, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	public interface IWshShortcut
 	{
 
