@@ -8,6 +8,7 @@ namespace Shell32 {
     /// </summary>
     [ComImport]
     [Guid("BBCBDE60-C3FF-11CE-8350-444553540000")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [DefaultMember("Title")]
     public interface Folder {
         [DispId(0)]
