@@ -7,6 +7,7 @@ namespace Shell32 {
     /// Name is the default member, so the item's default value is its display name.
     /// </summary>
     [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [DefaultMember("Name")]
     [Guid("FAC32C80-CBE4-11CE-8350-444553540000")]
     public interface FolderItem {
