@@ -8,6 +8,7 @@ namespace Shell32 {
     /// </summary>
     [ComImport]
     [Guid("744129E0-CBE5-11CE-8350-444553540000")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface FolderItems : IEnumerable {
         /// <summary>
         /// DispId -4 is the standard COM new-enum id; the marshaler wraps the returned IEnumVARIANT
