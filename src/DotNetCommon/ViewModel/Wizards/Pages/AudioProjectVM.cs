@@ -218,7 +218,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 string title = "";
                 string author = "";
                 string filename = "";
-                long durationInSec = 0;
+                long sizeInBytes = 0;
                 int pause = 0;
                 long startPos = 0;
 
@@ -226,7 +226,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 {
                     ThreadHelper.ExecuteInMainDispatcher(() =>
                     {
-                        m_AudioList.GetItem(i, out title, out author, out filename, out pause, out durationInSec, out startPos);
+                        m_AudioList.GetItem(i, out title, out author, out filename, out pause, out sizeInBytes, out startPos);
                     });
                     totalPauseLength += pause;
                 }
@@ -654,7 +654,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 string title = "";
                 string author = "";
                 string filename = "";
-                long durationInSec = 0;
+                long sizeInBytes = 0;
                 
                 filename = opfdObjects[i];
 
@@ -728,9 +728,9 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                                 CurrDispatcher.Invoke(DispatcherPriority.Normal,
                                     new ThreadStart(() =>
                                     {
-                                        // Despite its name, durationInSec holds the file size in
-                                        // bytes here; durations are derived by dividing by 176400.
-                                        m_AudioList.GetFileSize(filename, out durationInSec);
+                                        // sizeInBytes holds the file size in bytes; durations are
+                                        // derived by dividing by 176400.
+                                        m_AudioList.GetFileSize(filename, out sizeInBytes);
                                         m_AudioList.GetFileInfo(filename, out title, out author);
                                     }));
 
@@ -755,16 +755,16 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                                         // list below follows the same rule.
                                         if (nCount == itemsCount)
                                         {
-                                            m_AudioList.AddFile(title, filename, 0, durationInSec);
+                                            m_AudioList.AddFile(title, filename, 0, sizeInBytes);
                                         }
                                         else
                                         {
-                                            m_AudioList.InsertFile(nCount, title, filename, 0, durationInSec);
+                                            m_AudioList.InsertFile(nCount, title, filename, 0, sizeInBytes);
                                         }
 
                                         m_AudioList.SetAuthor(nCount, author);
 
-                                        ChangeProgress(true, (int)durationInSec);
+                                        ChangeProgress(true, (int)sizeInBytes);
                                     }));
                              
                                 currAudioData = new AudioData
@@ -774,9 +774,9 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                                     Author = author,
                                     Name = title,
                                     FileName = filename,
-                                    FileSize = durationInSec,
+                                    FileSize = sizeInBytes,
                                     StartPos = 0,
-                                    Duration = EngineHelper.FormatTime((durationInSec / 176400)),
+                                    Duration = EngineHelper.FormatTime((sizeInBytes / 176400)),
                                     Pause = EngineHelper.FormatTime(0)
                                 };
 
@@ -870,14 +870,14 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 for (int i = AudioDataGrid.SelectedItems.Count - 1; i != -1; i--)
                 {
                     var selectedItem = (AudioData)AudioDataGrid.SelectedItems[i];
-                    long durationInSec = 0, startPos = 0;
+                    long sizeInBytes = 0, startPos = 0;
                     int pause = 0;
                     string title, author, filename;
                     m_AudioList.GetItem(ListViewAudio.IndexOf(selectedItem), out title, out author, out filename,
-                        out pause, out durationInSec, out startPos);
+                        out pause, out sizeInBytes, out startPos);
                     // Subtract the track's byte size from the planned space before the track is
                     // deleted.
-                    ChangeProgress(false, (int)durationInSec);
+                    ChangeProgress(false, (int)sizeInBytes);
                     if (selectedItem.IsPlaying == true)
                         Stop();
                     m_AudioList.DeleteItem(ListViewAudio.IndexOf(selectedItem));
@@ -1440,7 +1440,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             string title = "";
             string author = "";
             string filename = "";
-            long durationInSec = 0;
+            long sizeInBytes = 0;
             int pause = 0;
             long startPos = 0;
 
@@ -1448,7 +1448,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             {
                 ThreadHelper.ExecuteInMainDispatcher(() =>
                 {
-                    m_AudioList.GetItem(i, out title, out author, out filename, out pause, out durationInSec,
+                    m_AudioList.GetItem(i, out title, out author, out filename, out pause, out sizeInBytes,
                         out startPos);
                 });
                 var s = new AudioData
@@ -1458,16 +1458,16 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                     Author = author,
                     Name = title,
                     FileName = filename,
-                    FileSize = durationInSec,
+                    FileSize = sizeInBytes,
                     StartPos = startPos,
-                    Duration = EngineHelper.FormatTime((durationInSec / 176400)),
+                    Duration = EngineHelper.FormatTime((sizeInBytes / 176400)),
                     Pause = EngineHelper.FormatTime(pause)
                 };
                 ThreadHelper.ExecuteInMainDispatcher(() =>
                 {
                     ListViewAudio.Insert(i, s);
                     
-                    ChangeProgress(true, (int)durationInSec);
+                    ChangeProgress(true, (int)sizeInBytes);
                 });
             }
             if (needKeepSelectedAndPlaying && selectedIndexes.Count > 0)
@@ -1908,9 +1908,9 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
 
                     int pause = 0;
                     string title, author, filename;
-                    long durationInSec;
+                    long sizeInBytes;
 
-                    m_AudioList.GetItem(item, out title, out author, out filename, out pause, out durationInSec, out StartPos);
+                    m_AudioList.GetItem(item, out title, out author, out filename, out pause, out sizeInBytes, out StartPos);
                     if (filename == null)
                         return;
 
@@ -1923,7 +1923,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                     m_AudioFile.Open(filename);
                 //длительность песни
                     m_AudioFile.Seek((long)((PlayingPos * FullSize) / PlayBackSliderMaxValue) + StartPos);
-                    FullSize = durationInSec;
+                    FullSize = sizeInBytes;
                     ListViewAudio.ElementAt(item).IsPlaying = true;
                 }
 
