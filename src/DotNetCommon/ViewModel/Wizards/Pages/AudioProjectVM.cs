@@ -1451,7 +1451,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                     m_AudioList.GetItem(i, out title, out author, out filename, out pause, out sizeInBytes,
                         out startPos);
                 });
-                var s = new AudioData
+                var audioData = new AudioData
                 {
                     Index = i + 1,
                     IsPlaying = needKeepSelectedAndPlaying && playingIndex == i,
@@ -1465,7 +1465,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 };
                 ThreadHelper.ExecuteInMainDispatcher(() =>
                 {
-                    ListViewAudio.Insert(i, s);
+                    ListViewAudio.Insert(i, audioData);
                     
                     ChangeProgress(true, (int)sizeInBytes);
                 });
