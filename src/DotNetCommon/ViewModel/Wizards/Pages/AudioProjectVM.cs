@@ -384,10 +384,10 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             AllowDrop = false;
             if (opfd.ShowDialog() == true)
             {
-                var tmpObject = new StringCollection();
-                tmpObject.AddRange(opfd.FileNames);
+                var fileNames = new StringCollection();
+                fileNames.AddRange(opfd.FileNames);
 
-                AddFiles(-1, tmpObject);
+                AddFiles(-1, fileNames);
             }
             AllowDrop = true;
         }
@@ -401,10 +401,10 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             AllowDrop = false;
             if (opfd.ShowDialog() == true)
             {
-                var tmpObject = new StringCollection();
-                tmpObject.AddRange(opfd.FileNames);
+                var fileNames = new StringCollection();
+                fileNames.AddRange(opfd.FileNames);
 
-                AddFiles(-1, tmpObject);
+                AddFiles(-1, fileNames);
             }
             AllowDrop = true;
         }
