@@ -980,9 +980,9 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
         {
             if (AudioDataGrid == null)
                 return false;
-            var minCountTracks = ListViewAudio.Count;
-            var minSeletedTracks = AudioDataGrid.SelectedItems.Count;
-            return minCountTracks != 0 && minSeletedTracks != 0
+            var tracksCount = ListViewAudio.Count;
+            var selectedTracksCount = AudioDataGrid.SelectedItems.Count;
+            return tracksCount != 0 && selectedTracksCount != 0
                 && AudioDataGrid.SelectedItems.IndexOf(ListViewAudio.ElementAt(0)) < 0;
         }
         private void MoveUp()
@@ -1028,10 +1028,10 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
         {
             if(AudioDataGrid == null)
                 return false;
-            var minCountTracks = ListViewAudio.Count;
-            var minSeletedTracks = AudioDataGrid.SelectedItems.Count;
-            return minCountTracks != 0  &&  minSeletedTracks != 0
-                && (AudioDataGrid.SelectedItems.IndexOf(ListViewAudio.ElementAt(minCountTracks - 1)) < 0);
+            var tracksCount = ListViewAudio.Count;
+            var selectedTracksCount = AudioDataGrid.SelectedItems.Count;
+            return tracksCount != 0  &&  selectedTracksCount != 0
+                && (AudioDataGrid.SelectedItems.IndexOf(ListViewAudio.ElementAt(tracksCount - 1)) < 0);
         }
 
         private void MoveDown()
