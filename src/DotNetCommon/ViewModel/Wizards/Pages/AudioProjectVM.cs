@@ -1830,10 +1830,10 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             var bytes = new byte[size];
             GCHandle pb = GCHandle.Alloc(bytes, GCHandleType.Pinned);
             {
-                uint what = 0;
-                while (what < (uint)size)
+                uint bytesRead = 0;
+                while (bytesRead < (uint)size)
                 {
-                    uint toget = (uint)size - what;
+                    uint toget = (uint)size - bytesRead;
                     uint got = 0;
                     CurrDispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() =>
                     {
@@ -1864,7 +1864,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                                 bytes[i] = 0;
                         }
                     }));
-                    what += got;
+                    bytesRead += got;
                     // The loop runs only once, so a short read still hands over the full size,
                     // with the rest taken from the zero-initialised array.
                     break;
