@@ -849,10 +849,10 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             // The size is captured before the background add, so the progress delta covers only
             // these files.
             var m_PrevProjectSize = fsTree.ProjectSize;
-            var formatMessage2 = DTLocalization.GetString(523);
-            var formatMessage21 = DTLocalization.GetString(5005);
+            var message = DTLocalization.GetString(523);
+            var caption = DTLocalization.GetString(5005);
             fsTree.SetFileSystem(CurrentFileSystem.Value);
-            WaitDialog.ShowDialogStatic(formatMessage2, formatMessage21, null, true);
+            WaitDialog.ShowDialogStatic(message, caption, null, true);
 
             new Thread(() =>
             {
