@@ -848,7 +848,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
         {
             // The size is captured before the background add, so the progress delta covers only
             // these files.
-            var m_PrevProjectSize = fsTree.ProjectSize;
+            var prevProjectSize = fsTree.ProjectSize;
             var message = DTLocalization.GetString(523);
             var caption = DTLocalization.GetString(5005);
             fsTree.SetFileSystem(CurrentFileSystem.Value);
@@ -872,7 +872,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 }
 
                 // Progress is updated on the UI thread with the size added by this batch.
-                ThreadHelper.ExecuteInMainDispatcher(() => { ChangeProgress(true, fsTree.ProjectSize - m_PrevProjectSize); });
+                ThreadHelper.ExecuteInMainDispatcher(() => { ChangeProgress(true, fsTree.ProjectSize - prevProjectSize); });
                 WaitDialog.TryCloseWaitDialog();
             }).Start();
         }
