@@ -455,9 +455,9 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
 
                 INodeList sTreeNodeList;
                 ProjectTree.GetRootNodeList(out sTreeNodeList);
-                long showSpace, plannedSpace;
-                uint sectors, reserveSectors;
-                sTreeNodeList.GetFullSize(out showSpace, out plannedSpace, out sectors, out reserveSectors);
+                long size, importedSize;
+                uint filesCount, foldersCount;
+                sTreeNodeList.GetFullSize(out size, out importedSize, out filesCount, out foldersCount);
 
                 DisplayTree();
             }
@@ -466,12 +466,12 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 ProjectTree.DeleteAllImported();
                 INodeList sTreeNodeList;
                 ProjectTree.GetRootNodeList(out sTreeNodeList);
-                long showSpace, plannedSpace;
-                uint sectors, reserveSectors;
-                sTreeNodeList.GetFullSize(out showSpace, out plannedSpace, out sectors, out reserveSectors);
+                long size, importedSize;
+                uint filesCount, foldersCount;
+                sTreeNodeList.GetFullSize(out size, out importedSize, out filesCount, out foldersCount);
                 // Only this branch resets PlannedSpace from the engine's size. After an import the
                 // size is not written back here.
-                PlannedSpace = showSpace;
+                PlannedSpace = size;
                 ProjectTree.Label = fsTree.NewLabel();
                 DisplayTree();
             }
@@ -507,12 +507,12 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             rootNodeList.Count(out count);
             // An empty root list always counts as an unchanged project.
             if (count == 0) return false;
-            long showSpace = 0;
-            long plannedSpace = 0;
-            uint sectors = 0;
-            uint reserveSectors = 0;
-            rootNodeList.GetFullSize(out plannedSpace, out showSpace, out sectors, out reserveSectors);
-            if (plannedSpace != 0) return true;
+            long importedSize = 0;
+            long size = 0;
+            uint filesCount = 0;
+            uint foldersCount = 0;
+            rootNodeList.GetFullSize(out size, out importedSize, out filesCount, out foldersCount);
+            if (size != 0) return true;
             if (HasPlannedItems(rootNodeList))
                 return true;
             return false;
@@ -528,9 +528,9 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 rootNodeList.GetItem(it, out iNode);
                 if (!iNode.Burnt && !iNode.Imported && !iNode.PickedUp)
                 {
-                    long currentPlannedSpace, currentShownSpace;
-                    iNode.GetSize(out currentShownSpace, out currentPlannedSpace);
-                    if (currentShownSpace == 0) return false;
+                    long currentImportedSize, currentSize;
+                    iNode.GetSize(out currentSize, out currentImportedSize);
+                    if (currentSize == 0) return false;
                 }
                 INodeList childrenNodes;
                 iNode.GetNodeList(out childrenNodes);
