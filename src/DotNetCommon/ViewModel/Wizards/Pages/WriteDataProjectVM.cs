@@ -520,9 +520,9 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
 
         private bool HasPlannedItems(INodeList rootNodeList)
         {
-            int i;
-            rootNodeList.Count(out i);
-            for (var it = 0; it < i; it++)
+            int count;
+            rootNodeList.Count(out count);
+            for (var it = 0; it < count; it++)
             {
                 INode iNode;
                 rootNodeList.GetItem(it, out iNode);
