@@ -959,9 +959,9 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
 
         public void OnCanExecuteButtonsChanged()
         {
-            ((System.Windows.Input.ICommand)RemoveItemCommand as RelayCommand).OnCanExecuteChanged();
-            ((System.Windows.Input.ICommand)RenameItemCommand as RelayCommand).OnCanExecuteChanged();
-            ((System.Windows.Input.ICommand)ClearAllCommand as RelayCommand).OnCanExecuteChanged();
+            (RemoveItemCommand as RelayCommand).OnCanExecuteChanged();
+            (RenameItemCommand as RelayCommand).OnCanExecuteChanged();
+            (ClearAllCommand as RelayCommand).OnCanExecuteChanged();
         }
 
         public IEnumerable<object> ISelectedItems => SelectedItems;
