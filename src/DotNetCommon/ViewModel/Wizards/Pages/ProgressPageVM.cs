@@ -890,7 +890,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
         }
 
         /// <summary>
-        /// Hidden is never set in the code shown, so the first branch can only apply if some other
+        /// Hidden is never set in this class, so the first branch can only apply if some other
         /// code sets it.
         /// </summary>
         public override bool CanMoveToNextPage(bool resetErrorState = true, bool notifyLinkedModel = true)
