@@ -32,7 +32,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
         public ObservableCollection<LogTextItem> LogTextItems;
         public Storyboard discAnimated;
         public Storyboard ramAnimated;
-        private bool bErasing;
+        private bool bIndeterminate;
         private Visibility _visibilityLogListView;
         private bool makeTaskBar;
         private LogTextItem _selectedLogItem;
@@ -316,10 +316,10 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
         /// </summary>
         public bool IsIndeterminate
         {
-            get => bErasing;
+            get => bIndeterminate;
             set
             {
-                bErasing = value;
+                bIndeterminate = value;
                 OnPropertyChanged();
                 OnPropertyChanged(nameof(PreviousButtonVisibility));
                 OnPropertyChanged(nameof(ProgressPercentageEnabled));
