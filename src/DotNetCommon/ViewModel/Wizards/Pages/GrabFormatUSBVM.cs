@@ -99,8 +99,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             ImagePath = EngineHelper.CorrectPathAndGetUniqueFileName(_imagePath + ImageDefaultLabel + ".img", false);
             IsGrab = true;
             // Throws if FSAvailable is empty; the first entry is the default file system.
-            var fSAvailable = FSAvailable[0];
-            FileSystem = fSAvailable;
+            FileSystem = FSAvailable[0];
         }
 
         protected override void LoadFieldStates()
