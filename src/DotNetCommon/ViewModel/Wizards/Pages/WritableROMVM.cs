@@ -85,8 +85,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
 			{
 				picker.FileName = WritableROMVM.RomDefaultFileName + ".mdx";
 			}
-			var result = picker.ShowDialog();
-			if (result == true)
+			if (picker.ShowDialog() == true)
 			{
 				ImagePath = picker.FileName;
 			}
