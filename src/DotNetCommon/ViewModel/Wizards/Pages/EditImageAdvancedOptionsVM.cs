@@ -118,8 +118,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             if (result == true)
             {
                 // Save document
-                var filename = saveFileDialog.FileName;
-                ImagePath = filename;
+                ImagePath = saveFileDialog.FileName;
             }
         }
 
