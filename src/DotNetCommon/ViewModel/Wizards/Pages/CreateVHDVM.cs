@@ -274,8 +274,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
 
 			var fileExtension = ".vhd";
 			var fileFormat = DTLocalization.GetString((int)ResStringMessage.BrowseDialogFilterVHD);
-			var filter = fileFormat + " (*" + fileExtension + ")|*" + fileExtension;
-			dlg.Filter = filter;
+			dlg.Filter = fileFormat + " (*" + fileExtension + ")|*" + fileExtension;
 			try
 			{
 				// FileInfo throws on an empty, null or malformed path; the catch then falls back
