@@ -756,9 +756,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             // MaxSpace is below that. DD mode skips this check because it writes the image raw.
             if ((!_isDDMode)&&(PlannedSpace * 1.07 > MaxSpace))
             {
-                var result2 = DTMessageBox.Show(this.Wizard.WizardWindow, DTLocalization.GetString(8798), MessageBoxButton.YesNo, MessageBoxImage.Question);
-
-                if (result2 == MessageBoxResult.No)
+                if (DTMessageBox.Show(this.Wizard.WizardWindow, DTLocalization.GetString(8798), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.No)
                     return false;
             } 
             
