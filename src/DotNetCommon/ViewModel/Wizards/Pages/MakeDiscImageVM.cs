@@ -113,27 +113,27 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                         AvailableImageTypes.RemoveAt(3);
                     }
                 }
-                var selectedDisc = CurrentPhysicalDevice.Value.GetMediaLabel();
-                if (selectedDisc != "")
+                var mediaLabel = CurrentPhysicalDevice.Value.GetMediaLabel();
+                if (mediaLabel != "")
                 {
                     // Slashes become dots rather than being dropped, so "A/B" gives "A.B". The
                     // other characters that are invalid in a file name are then removed.
-                    selectedDisc = selectedDisc.Replace("\\", ".");
-                    selectedDisc = selectedDisc.Replace("/", ".");
+                    mediaLabel = mediaLabel.Replace("\\", ".");
+                    mediaLabel = mediaLabel.Replace("/", ".");
                     var charsToRemove = "/\\:*?\"<>|";
                     for (var i = 0; i < charsToRemove.Length; i++)
                     {
-                        selectedDisc = selectedDisc.Replace(charsToRemove.ElementAt(i).ToString(), "");
+                        mediaLabel = mediaLabel.Replace(charsToRemove.ElementAt(i).ToString(), "");
                     }
                     // A label made only of invalid characters ends up empty, and then the image
                     // path is left unchanged.
-                    if (selectedDisc != "" && !string.IsNullOrEmpty(ImagePath))
+                    if (mediaLabel != "" && !string.IsNullOrEmpty(ImagePath))
                     {
                         var dir = System.IO.Path.GetDirectoryName(ImagePath);
                         // The image keeps its folder and takes the label plus the current
                         // extension. For example, label "MY:DISC" in C:\Img gives
                         // C:\Img\MYDISC.iso, or a unique variant of it if that file exists.
-                        ImagePath = EngineHelper.CorrectPathAndGetUniqueFileName(dir + "\\" + selectedDisc + "." + CurrentImageTypeStr, false);
+                        ImagePath = EngineHelper.CorrectPathAndGetUniqueFileName(dir + "\\" + mediaLabel + "." + CurrentImageTypeStr, false);
                     }
                 }
                 else
