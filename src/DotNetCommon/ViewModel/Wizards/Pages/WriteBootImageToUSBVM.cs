@@ -89,8 +89,8 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                     {
                         // Keeps the part after the root, so for "X:\dir\a.iso" that is
                         // "dir\a.iso", and joins it to the remote name.
-                        string pathRoot = Path.GetFullPath(localMountPath).Substring(Path.GetPathRoot(localMountPath).Length);
-                        uncPath = Path.Combine(resultSB.ToString().TrimEnd(), pathRoot);
+                        string pathAfterRoot = Path.GetFullPath(localMountPath).Substring(Path.GetPathRoot(localMountPath).Length);
+                        uncPath = Path.Combine(resultSB.ToString().TrimEnd(), pathAfterRoot);
                         return true;
                     }
                 }
