@@ -782,16 +782,16 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             {
                 return false;
             }
-            string fileName = DestinationImagePath;
+            string destinationFolder = DestinationImagePath;
 
             // A trailing backslash is added so the helper treats the destination as a folder. An
             // empty path would throw here, but CanMoveToNextPage rejects it first.
-            if (fileName.Substring(fileName.Length - 1, 1) != "\\")
+            if (destinationFolder.Substring(destinationFolder.Length - 1, 1) != "\\")
             {
-                fileName += @"\";
+                destinationFolder += @"\";
             }
             
-            if (!DSUtils.TryCreateFolderAndFile(fileName, true))
+            if (!DSUtils.TryCreateFolderAndFile(destinationFolder, true))
             {
                 // Not possible to create destination image file. Path wrong or IO operation blocked the file.
                 return false;
