@@ -316,7 +316,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             // Records the selected drive for the burn that follows.
             BaseApp.CurrentDevice = PhysicalDevices.IndexOf(CurrentPhysicalDevice);
 
-            //this block added for warning on burning image with multisessions
+            // Warns before burning an image with multiple sessions.
 
             if (!EngineHelper.IsAudioImage(ImagePath) && EngineHelper.IsMultisessionImage(ImagePath))
             {
