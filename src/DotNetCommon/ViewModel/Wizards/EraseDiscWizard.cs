@@ -38,7 +38,7 @@ namespace DotNetCommon.ViewModel.Wizards
                 // Field states are saved before the erase is issued. The erase call itself returns
                 // immediately because asynchronous mode is set below.
                 SaveFieldStates();
-                EngineLib.IMediaManager mm = Utils.EngineHelper.DaemonEngine.GetMediaManager() as EngineLib.IMediaManager;
+                EngineLib.IMediaManager mm = Utils.EngineHelper.DaemonEngine.GetMediaManager();
                 EngineLib.IEraseParameters params2;
                 mm.CreateEraseParameters(out params2);
                 params2.SetDevice( _eraseDiscVM.CurrentPhysicalDevice.Value);
