@@ -38,18 +38,18 @@ namespace DotNetCommon.ViewModel.Wizards
                 // Field states are saved before the erase is issued. The erase call itself returns
                 // immediately because asynchronous mode is set below.
                 SaveFieldStates();
-                EngineLib.IMediaManager mm = Utils.EngineHelper.DaemonEngine.GetMediaManager();
-                EngineLib.IEraseParameters params2;
-                mm.CreateEraseParameters(out params2);
-                params2.SetDevice( _eraseDiscVM.CurrentPhysicalDevice.Value);
-                params2.SetEraseType(_eraseDiscVM.CurrentEraseType);
-                params2.SetEraseSpeed(_eraseDiscVM.CurrentSpeed.Value);
-                params2.SetAsynchronous(1);
+                EngineLib.IMediaManager mediaManager = Utils.EngineHelper.DaemonEngine.GetMediaManager();
+                EngineLib.IEraseParameters eraseParameters;
+                mediaManager.CreateEraseParameters(out eraseParameters);
+                eraseParameters.SetDevice( _eraseDiscVM.CurrentPhysicalDevice.Value);
+                eraseParameters.SetEraseType(_eraseDiscVM.CurrentEraseType);
+                eraseParameters.SetEraseSpeed(_eraseDiscVM.CurrentSpeed.Value);
+                eraseParameters.SetAsynchronous(1);
                 // The progress page receives the engine's log and progress callbacks, so it has to
                 // exist before Erase is called.
-                params2.SetLogHandler(_progressPageVM);
+                eraseParameters.SetLogHandler(_progressPageVM);
 
-                mm.Erase(params2);
+                mediaManager.Erase(eraseParameters);
                 _progressPageVM.DiscTypeStr = _eraseDiscVM.MediaTypeStr;
                 _progressPageVM.DiscSizeStr = _eraseDiscVM.MediaSizeStr;
                 SetProgressDetailsDictionary();
