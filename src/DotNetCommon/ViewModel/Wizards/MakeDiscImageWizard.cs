@@ -98,9 +98,9 @@ namespace DotNetCommon.ViewModel.Wizards
 					}
 					// Lock and exclusive-open options that are disabled are sent as 0 instead of
 					// their stored values.
-					int value = (MakeDiscImageVm.LockMediaEnabled ? MakeDiscImageVm.LockMedia : 0);
-					int value2 = (MakeDiscImageVm.OpenDeviceExclusiveEnabled ? MakeDiscImageVm.OpenDeviceExclusive : 0);
-					grabParameters.SetDeviceAdditionalOptions(value, value2);
+					int lockMedia = (MakeDiscImageVm.LockMediaEnabled ? MakeDiscImageVm.LockMedia : 0);
+					int openDeviceExclusive = (MakeDiscImageVm.OpenDeviceExclusiveEnabled ? MakeDiscImageVm.OpenDeviceExclusive : 0);
+					grabParameters.SetDeviceAdditionalOptions(lockMedia, openDeviceExclusive);
 					if (MakeDiscImageVm.ProfilesEnabled)
 					{
 						// Profile parameters are refreshed before CurrentImagingProfile is read.
