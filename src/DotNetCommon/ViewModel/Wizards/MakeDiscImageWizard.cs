@@ -124,21 +124,21 @@ namespace DotNetCommon.ViewModel.Wizards
 				grabParameters.GetOutputFileName(out string FileName);
 				ITreeItem icItem = null;
 				rootFolder.FindItem(FileName, FieldType.ftFileName, out icItem);
-				string value;
+				string itemName;
 				if (icItem == null)
 				{
-					value = EngineHelper.GetDesiredICNameFromPath(FileName);
-					rootFolder.GetUniqueName(value, out value);
+					itemName = EngineHelper.GetDesiredICNameFromPath(FileName);
+					rootFolder.GetUniqueName(itemName, out itemName);
 					imageCatalog.AddItem(ref icItem);
 				}
 				else
 				{
-					value = icItem.Name;
+					itemName = icItem.Name;
 				}
 				icItem.GetImageInfo(out IImageInfo objectInfo);
 				objectInfo.Path = FileName;
 				objectInfo.Validate();
-				icItem.Name = value;
+				icItem.Name = itemName;
 			}
 		}
 	}
