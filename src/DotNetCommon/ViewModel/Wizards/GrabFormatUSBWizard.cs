@@ -71,25 +71,25 @@ namespace DotNetCommon.ViewModel.Wizards
 			// If the catalog already holds an item with this file name, it is reused and keeps its
 			// current name, so repeated grabs to the same path do not create duplicate entries.
 			rootFolder.FindItem(imagePath, FieldType.ftFileName, out icItem);
-			string value;
+			string itemName;
 			if (icItem == null)
 			{
-				value = EngineHelper.GetDesiredICNameFromPath(imagePath);
+				itemName = EngineHelper.GetDesiredICNameFromPath(imagePath);
 				// A new entry gets a name that is unique within the root folder, derived from the
 				// image path.
-				rootFolder.GetUniqueName(value, out value);
+				rootFolder.GetUniqueName(itemName, out itemName);
 				imageCatalog.AddItem(ref icItem);
 			}
 			else
 			{
-				value = icItem.Name;
+				itemName = icItem.Name;
 			}
 			// The path is set and validated before the name is assigned, for new entries and
 			// existing ones alike.
 			icItem.GetImageInfo(out IImageInfo objectInfo);
 			objectInfo.Path = imagePath;
 			objectInfo.Validate();
-			icItem.Name = value;
+			icItem.Name = itemName;
 		}
 
 		protected override void CreatePages()
