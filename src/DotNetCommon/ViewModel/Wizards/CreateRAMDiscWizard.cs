@@ -85,8 +85,8 @@ namespace DotNetCommon.ViewModel.Wizards
                         });
 
                         NonGuiIMediaProcessLogHandler logHandler = new NonGuiIMediaProcessLogHandler();
-                        ManualResetEvent manualResetTimer = new ManualResetEvent(false);
-                        logHandler.OnActionFinished += (result) => { manualResetTimer.Set(); };
+                        ManualResetEvent createFinishedEvent = new ManualResetEvent(false);
+                        logHandler.OnActionFinished += (result) => { createFinishedEvent.Set(); };
 
                         try
                         {
@@ -100,12 +100,12 @@ namespace DotNetCommon.ViewModel.Wizards
                         catch (COMException)
                         {
                             BaseDSServiceApp.OnServiceStopped();
-                            manualResetTimer.Set();
+                            createFinishedEvent.Set();
                         }
 
                         // Waits with no timeout for the create to report completion; the mount
                         // below waits on this task.
-                        manualResetTimer.WaitOne();
+                        createFinishedEvent.WaitOne();
                         ThreadHelper.ExecuteInMainDispatcher(() =>
                         {
                             WaitDialog.TryCloseWaitDialog();
