@@ -325,7 +325,7 @@ namespace DotNetCommon.ViewModel.Wizards
                 // The current wizard must be compared before the assignment. When the burn wizard
                 // was already shown, its page is loaded and the Loaded handler may not fire, so
                 // the path is also set directly below.
-                bool sameDisc = CurrentWizard == wizard;
+                bool wasCurrentWizard = CurrentWizard == wizard;
                 CurrentWizard = wizard;
                 CurrentWizard.OnOpenWizard();
                 CurrentWizard.CurrentPage = (CurrentWizard.FirstPage);
@@ -339,7 +339,7 @@ namespace DotNetCommon.ViewModel.Wizards
 
                 EventAggregator.FireShowWizardPanel();
                 CurrentWizard.OnOpenWizard();
-                if (sameDisc == true)
+                if (wasCurrentWizard == true)
                 {
                     ((BurnImageVM)CurrentWizard.FirstPage.Model).ImagePath = imagePath;
                 }
