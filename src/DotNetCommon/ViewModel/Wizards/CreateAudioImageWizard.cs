@@ -135,7 +135,7 @@ namespace DotNetCommon.ViewModel.Wizards
 
                 // A password is applied only when the box is both checked and enabled, so a stale
                 // check on a disabled option is ignored.
-                if (Convert.ToBoolean(_editImageAdvancedOptionsVM.IsSetPasswordChecked) && _editImageAdvancedOptionsVM.IsSetPasswordEnabled)
+                if (_editImageAdvancedOptionsVM.IsSetPasswordChecked && _editImageAdvancedOptionsVM.IsSetPasswordEnabled)
                 {
                     saveImageParameters.SetPassword(Convert.ToInt32(_editImageAdvancedOptionsVM.IsSetPasswordChecked), _editImageAdvancedOptionsVM.Password);
                 }
@@ -177,7 +177,7 @@ namespace DotNetCommon.ViewModel.Wizards
 
             // The catalog is updated only after a successful, uncancelled save (result 0) and when
             // adding to the catalog is enabled.
-            if (saveImageParameters != null && bCancelled == false && result == 0 && Convert.ToBoolean(_editImageAdvancedOptionsVM.IsAddToICEnabled))
+            if (saveImageParameters != null && bCancelled == false && result == 0 && _editImageAdvancedOptionsVM.IsAddToICEnabled)
             {
                 ITreeItems catalogItemJobRoot;
                 EngineHelper.DaemonEngine.GetImageCatalog().GetRootFolder(out catalogItemJobRoot);
