@@ -118,7 +118,7 @@ namespace DotNetCommon.ViewModel.Wizards
                 }
 
                 // Password is set only when checked and enabled.
-                if (Convert.ToBoolean(_editImageAdvancedOptionsVM.IsSetPasswordChecked) && _editImageAdvancedOptionsVM.IsSetPasswordEnabled)
+                if (_editImageAdvancedOptionsVM.IsSetPasswordChecked && _editImageAdvancedOptionsVM.IsSetPasswordEnabled)
                 {
                     saveImageParameters.SetPassword(Convert.ToInt32(_editImageAdvancedOptionsVM.IsSetPasswordChecked), _editImageAdvancedOptionsVM.Password);
                 }
