@@ -92,7 +92,7 @@ namespace DotNetCommon.ViewModel.Wizards
 					}
 					// A password is set only when it is both checked and enabled; the checked flag
 					// is passed on as 1.
-					if (Convert.ToBoolean(MakeDiscImageVm.IsSetPasswordChecked) && MakeDiscImageVm.IsSetPasswordEnabled)
+					if (MakeDiscImageVm.IsSetPasswordChecked && MakeDiscImageVm.IsSetPasswordEnabled)
 					{
 						grabParameters.SetPassword(Convert.ToInt32(MakeDiscImageVm.IsSetPasswordChecked), MakeDiscImageVm.Password);
 					}
