@@ -288,7 +288,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Base
                             // A not-ready drive gets its size from the unformatted-disk helper by
                             // drive letter, and its free space is set to that whole size as if
                             // empty.
-                            dev.NotReadyTotalSize = UnformattedDiskHelper.GetUnformattedDeviceTotalSize((char) dev.RootDirectory.ToString()[0]);
+                            dev.NotReadyTotalSize = UnformattedDiskHelper.GetUnformattedDeviceTotalSize(dev.RootDirectory.ToString()[0]);
                             dev.NotReadyAvailableFreeSpace = dev.TotalSize;
                             dev.NotReadyTotalFreeSpace = dev.TotalSize;
 
