@@ -507,7 +507,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Base
                 }
                 else
                 {
-                    if (CurrentDiskType == DiskType.dtNO_MEDIA || CurrentDiskType == 0)
+                    if (CurrentDiskType == DiskType.dtNO_MEDIA || CurrentDiskType == DiskType.dtUNKNOWN)
                     {
                         return false;
                     }
@@ -685,7 +685,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Base
                                     TypeDeviceState state = devs.GetItem(i).GetState();
                                     // An ejected drive, or one in state 0, sends the wizard back
                                     // to its first page.
-                                    if ((state == TypeDeviceState.vdsEjected) || (state == 0))
+                                    if ((state == TypeDeviceState.vdsEjected) || (state == TypeDeviceState.vdsEmpty))
                                         Wizard.CurrentPage = Wizard.Pages[0];
 
                                     if (IsCurrentPage)
@@ -1251,8 +1251,8 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Base
             if (CurrentDiscFS.bUDFPresent == 0 || CurrentProjectContinuationMode == ProjectContinuationMode.Continue)
                 filesystemsCollection.Add(new ViewModelItem<DiskFileSystemType>("ISO9660 + Joliet", DiskFileSystemType.fsISO9660Joliet));
 
-            // Continuation mode 0 here is compared against the enum's underlying value.
-            if (CurrentDiscFS.bISO9660Present == 1 && CurrentDiscFS.bUDFPresent == 1 && CurrentProjectContinuationMode == 0)
+            // Here the continuation mode must be New, the enum's value 0.
+            if (CurrentDiscFS.bISO9660Present == 1 && CurrentDiscFS.bUDFPresent == 1 && CurrentProjectContinuationMode == ProjectContinuationMode.New)
             {
                 filesystemsCollection.Add(new ViewModelItem<DiskFileSystemType>("UDF", DiskFileSystemType.fsUDF));
             }
