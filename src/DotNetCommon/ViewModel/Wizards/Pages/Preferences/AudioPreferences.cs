@@ -18,19 +18,19 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
 
         public List<UIPreference> GetUIPreferences()
         {
-            var label = new List<UIPreference>();
+            var preferences = new List<UIPreference>();
 
-            label.Add(new UIPreference(DTLocalization.GetString(9031), IsAddPause));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9031), IsAddPause));
             // The pause length row appears only when pauses are enabled, so the row count varies
             // between two and three.
             if (IsAddPause)
             {
-                label.Add(new UIPreference(DTLocalization.GetString(8116), Pause));
+                preferences.Add(new UIPreference(DTLocalization.GetString(8116), Pause));
             }
-            label.Add(new UIPreference(DTLocalization.GetString(9238), IsDAOMode));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9238), IsDAOMode));
 
 
-            return label;
+            return preferences;
         }
     }
 
