@@ -21,20 +21,20 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
 
         public List<UIPreference> GetUIPreferences()
         {
-            var label = new List<UIPreference>();
+            var preferences = new List<UIPreference>();
 
-            label.Add(new UIPreference(DTLocalization.GetString(4159), CurrentFormat.ToString()));
-            label.Add(new UIPreference(DTLocalization.GetString(9107), IsSplitFile));
+            preferences.Add(new UIPreference(DTLocalization.GetString(4159), CurrentFormat.ToString()));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9107), IsSplitFile));
             // The split size row is shown only when splitting is on; SplitSize is cast to int, so
             // values above int.MaxValue would display as negative.
             if (IsSplitFile)
             {
-                label.Add(new UIPreference(DTLocalization.GetString(5201), (int)SplitSize));
+                preferences.Add(new UIPreference(DTLocalization.GetString(5201), (int)SplitSize));
             }
-            label.Add(new UIPreference(DTLocalization.GetString(9108), IsCompressData == 0 ? false: true));
-            label.Add(new UIPreference(DTLocalization.GetString(9116), IsClearSectors));
-            label.Add(new UIPreference(DTLocalization.GetString(9106), ImagePath));
-            return label;
+            preferences.Add(new UIPreference(DTLocalization.GetString(9108), IsCompressData == 0 ? false: true));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9116), IsClearSectors));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9106), ImagePath));
+            return preferences;
         }
     }
 }
