@@ -22,17 +22,17 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
 
         public List<UIPreference> GetUIPreferences()
         {
-            var label = new List<UIPreference>();
+            var preferences = new List<UIPreference>();
 
 
             // Any unit other than MB displays as GB.
-            label.Add(new UIPreference(DTLocalization.GetString(5094), Size, SizeMeasurement));
-            label.Add(new UIPreference(DTLocalization.GetString(5108), Label));
+            preferences.Add(new UIPreference(DTLocalization.GetString(5094), Size, SizeMeasurement));
+            preferences.Add(new UIPreference(DTLocalization.GetString(5108), Label));
 
-            label.Add(new UIPreference(DTLocalization.GetString(5430), FileSystem.ToString()));
-            label.Add(new UIPreference(DTLocalization.GetString(9127), IsPersistent));
+            preferences.Add(new UIPreference(DTLocalization.GetString(5430), FileSystem.ToString()));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9127), IsPersistent));
 
-            return label;
+            return preferences;
         }
         
 
