@@ -26,19 +26,19 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
 
         public List<UIPreference> GetUIPreferences()
         {
-            var label = new List<UIPreference>();
+            var preferences = new List<UIPreference>();
 
 
             // Size and unit combine into one value, for example 20 with GB gives "20 GB".
-            label.Add(new UIPreference(DTLocalization.GetString(5094), Size, SizeMeasurement));
-            label.Add(new UIPreference(DTLocalization.GetString(5095), IsDynamic ? DTLocalization.GetString(8449) : DTLocalization.GetString(8451)));
-            label.Add(new UIPreference(DTLocalization.GetString(5108), Label));
-            label.Add(new UIPreference(DTLocalization.GetString(5430), FileSystem.ToString()));
-            label.Add(new UIPreference(DTLocalization.GetString(9117), VhdMbr.ToString()));
-            label.Add(new UIPreference(DTLocalization.GetString(9105), MountAsRemovable ? DTLocalization.GetString(8822): DTLocalization.GetString(8823)));
-            label.Add(new UIPreference(DTLocalization.GetString(9106), ImagePath));
+            preferences.Add(new UIPreference(DTLocalization.GetString(5094), Size, SizeMeasurement));
+            preferences.Add(new UIPreference(DTLocalization.GetString(5095), IsDynamic ? DTLocalization.GetString(8449) : DTLocalization.GetString(8451)));
+            preferences.Add(new UIPreference(DTLocalization.GetString(5108), Label));
+            preferences.Add(new UIPreference(DTLocalization.GetString(5430), FileSystem.ToString()));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9117), VhdMbr.ToString()));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9105), MountAsRemovable ? DTLocalization.GetString(8822): DTLocalization.GetString(8823)));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9106), ImagePath));
 
-            return label;
+            return preferences;
         }
     }
 }
