@@ -22,20 +22,20 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
 
         public List<UIPreference> GetUIPreferences()
         {
-            var label = new List<UIPreference>();
+            var preferences = new List<UIPreference>();
 
-            label.Add(new UIPreference(DTLocalization.GetString(6664), ProjectName));
-            label.Add(new UIPreference(DTLocalization.GetString(5094), DiscType));
-            label.Add(new UIPreference(DTLocalization.GetString(5430), FileSystem));
+            preferences.Add(new UIPreference(DTLocalization.GetString(6664), ProjectName));
+            preferences.Add(new UIPreference(DTLocalization.GetString(5094), DiscType));
+            preferences.Add(new UIPreference(DTLocalization.GetString(5430), FileSystem));
             // These three labels end with a colon for form fields, which is trimmed here because
             // the summary adds its own separator.
-            label.Add(new UIPreference(DTLocalization.GetString(4607).TrimEnd(new char[] { ':' }), EmulationType));
-            label.Add(new UIPreference(DTLocalization.GetString(4608).TrimEnd(new char[] { ':' }), LoadSegment));
+            preferences.Add(new UIPreference(DTLocalization.GetString(4607).TrimEnd(new char[] { ':' }), EmulationType));
+            preferences.Add(new UIPreference(DTLocalization.GetString(4608).TrimEnd(new char[] { ':' }), LoadSegment));
             // The sector count is cast to int, so a value above int.MaxValue would display as
             // negative.
-            label.Add(new UIPreference(DTLocalization.GetString(4609).TrimEnd(new char[] { ':' }), (int)SectorsCount));
+            preferences.Add(new UIPreference(DTLocalization.GetString(4609).TrimEnd(new char[] { ':' }), (int)SectorsCount));
 
-            return label;
+            return preferences;
         }
 
 
