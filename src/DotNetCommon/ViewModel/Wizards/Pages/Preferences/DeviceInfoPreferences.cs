@@ -19,14 +19,14 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
 
         public List<UIPreference> GetUIPreferences()
         {
-            var label = new List<UIPreference>();
+            var preferences = new List<UIPreference>();
 
 
-            label.Add(new UIPreference(DTLocalization.GetString(8043), Finalize));
-            label.Add(new UIPreference(DTLocalization.GetString(8292), DeleteFiles));
-            label.Add(new UIPreference(DTLocalization.GetString(4450), Verify));
+            preferences.Add(new UIPreference(DTLocalization.GetString(8043), Finalize));
+            preferences.Add(new UIPreference(DTLocalization.GetString(8292), DeleteFiles));
+            preferences.Add(new UIPreference(DTLocalization.GetString(4450), Verify));
 
-            return label;
+            return preferences;
         }
 
 
