@@ -21,20 +21,20 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
 
         public List<UIPreference> GetUIPreferences()
         {
-            var label = new List<UIPreference>();
+            var preferences = new List<UIPreference>();
 
-            label.Add(new UIPreference(DTLocalization.GetString(9108), CompressImage == 0 ? false : true));
-            label.Add(new UIPreference(DTLocalization.GetString(9107), IsSplitFileChecked));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9108), CompressImage == 0 ? false : true));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9107), IsSplitFileChecked));
             // The split size row appears only when splitting is checked.
             if (IsSplitFileChecked)
             {
-                label.Add(new UIPreference(DTLocalization.GetString(5201), (int)SplitSize));
+                preferences.Add(new UIPreference(DTLocalization.GetString(5201), (int)SplitSize));
             }
-            label.Add(new UIPreference(DTLocalization.GetString(4159), ImageType.ToString()));
-            label.Add(new UIPreference(DTLocalization.GetString(9106), ImagePath));
+            preferences.Add(new UIPreference(DTLocalization.GetString(4159), ImageType.ToString()));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9106), ImagePath));
 
 
-            return label;
+            return preferences;
         }
 
 
