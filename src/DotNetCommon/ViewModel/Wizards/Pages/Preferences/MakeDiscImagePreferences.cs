@@ -31,25 +31,25 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
 
         public List<UIPreference> GetUIPreferences()
         {
-            var label = new List<UIPreference>();
+            var preferences = new List<UIPreference>();
 
-            label.Add(new UIPreference(DTLocalization.GetString(4159), ImageType.ToString()));
-            label.Add(new UIPreference(DTLocalization.GetString(9108), CompressImage == 0 ? false : true));
-            label.Add(new UIPreference(DTLocalization.GetString(9106), ImagePath));
-            label.Add(new UIPreference(DTLocalization.GetString(9107), IsSplitFile));
+            preferences.Add(new UIPreference(DTLocalization.GetString(4159), ImageType.ToString()));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9108), CompressImage == 0 ? false : true));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9106), ImagePath));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9107), IsSplitFile));
             if (IsSplitFile)
             {
-                label.Add(new UIPreference(DTLocalization.GetString(5201), (int)SplitSize));
+                preferences.Add(new UIPreference(DTLocalization.GetString(5201), (int)SplitSize));
             }
-            label.Add(new UIPreference(DTLocalization.GetString(5187), LockMedia == 0 ? false : true));
-            label.Add(new UIPreference(DTLocalization.GetString(5188), OpenDeviceExclusive == 0? false : true));            
-            label.Add(new UIPreference(DTLocalization.GetString(9112), NumberOfRetries));            
+            preferences.Add(new UIPreference(DTLocalization.GetString(5187), LockMedia == 0 ? false : true));
+            preferences.Add(new UIPreference(DTLocalization.GetString(5188), OpenDeviceExclusive == 0? false : true));            
+            preferences.Add(new UIPreference(DTLocalization.GetString(9112), NumberOfRetries));            
             // Uses the bool-plus-type constructor: "No" when off, otherwise one of two strings
             // chosen by whether the type is 0.
-            label.Add(new UIPreference(DTLocalization.GetString(9110), IgnoreBadBlocks, IgnoreBadBlocksType));
+            preferences.Add(new UIPreference(DTLocalization.GetString(9110), IgnoreBadBlocks, IgnoreBadBlocksType));
 
 
-            return label;
+            return preferences;
         }
 
 
