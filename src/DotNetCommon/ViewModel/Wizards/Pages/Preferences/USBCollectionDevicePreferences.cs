@@ -18,11 +18,11 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
         public List<UIPreference> GetUIPreferences()
         {
             
-            var label = new List<UIPreference>();
+            var preferences = new List<UIPreference>();
 
-            label.Add(new UIPreference(DTLocalization.GetString(5108), Label));
+            preferences.Add(new UIPreference(DTLocalization.GetString(5108), Label));
 
-            return label;
+            return preferences;
         }
 
     }
