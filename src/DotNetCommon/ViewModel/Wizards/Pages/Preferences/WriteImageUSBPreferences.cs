@@ -20,16 +20,16 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
 
         public List<UIPreference> GetUIPreferences()
         {
-            var label = new List<UIPreference>();
+            var preferences = new List<UIPreference>();
 
 
             // OSType and BootType go through the typed constructors for display text; FileSystem
             // uses the enum name.
-            label.Add(new UIPreference(DTLocalization.GetString(5199), OSType));
-            label.Add(new UIPreference(DTLocalization.GetString(5430), FileSystem.ToString()));
-            label.Add(new UIPreference(DTLocalization.GetString(6065), BootType));
+            preferences.Add(new UIPreference(DTLocalization.GetString(5199), OSType));
+            preferences.Add(new UIPreference(DTLocalization.GetString(5430), FileSystem.ToString()));
+            preferences.Add(new UIPreference(DTLocalization.GetString(6065), BootType));
 
-            return label;
+            return preferences;
         }
     }
 
