@@ -12,9 +12,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages.Preferences
 
         public List<UIPreference> GetUIPreferences()
         {
-            var label = new List<UIPreference>();
-
-            return label;
+            return new List<UIPreference>();
         }
 
     }
