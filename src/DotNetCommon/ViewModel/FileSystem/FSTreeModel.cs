@@ -423,9 +423,9 @@ namespace DotNetCommon.ViewModel.FileSystem
                 {
                     // The volume's "System Volume Information" folder is skipped. The comparison
                     // ignores case and matches only the exact path.
-                    var s = Path.GetPathRoot(fileName) + "System Volume Information";
+                    var systemVolumeInformationPath = Path.GetPathRoot(fileName) + "System Volume Information";
 
-                    if (string.Compare(fileName, s, StringComparison.OrdinalIgnoreCase) == 0)
+                    if (string.Compare(fileName, systemVolumeInformationPath, StringComparison.OrdinalIgnoreCase) == 0)
                         continue;
 
                     INodeList nodeList = null;
