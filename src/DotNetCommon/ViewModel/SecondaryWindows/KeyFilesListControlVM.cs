@@ -81,9 +81,9 @@ namespace DotNetCommon.ViewModel.SecondaryWindows
             // The loop runs over a copy so it never enumerates _selectedItems directly, even if
             // removing an item leads to a selection change. Remove drops the first equal string,
             // so with duplicate paths the earliest copy goes.
-            List<string> l = new List<string>();
-            l.AddRange(_selectedItems);
-            foreach (string item in l)
+            List<string> selectedItemsCopy = new List<string>();
+            selectedItemsCopy.AddRange(_selectedItems);
+            foreach (string item in selectedItemsCopy)
             {
                 KeyFilesItemsControlCollection.Remove(item);
             }
