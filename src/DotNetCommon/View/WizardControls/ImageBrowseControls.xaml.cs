@@ -110,9 +110,9 @@ namespace DotNetCommon.View.WizardControls
             {
                 // Sets the browse button's accessible name from a localized string, skipped when
                 // the lookup returns null.
-                var buttonIndex = DTLocalization.GetString ( 8313 );
-                if (buttonIndex !=null)
-                    AutomationProperties.SetName ( buttonBrowse, buttonIndex );
+                var buttonName = DTLocalization.GetString ( 8313 );
+                if (buttonName !=null)
+                    AutomationProperties.SetName ( buttonBrowse, buttonName );
             }
         }
 
