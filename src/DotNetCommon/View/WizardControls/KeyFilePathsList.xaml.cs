@@ -59,10 +59,10 @@ namespace DotNetCommon.View.WizardControls
           
             WaitDialog.ShowDialogStatic(DTLocalization.GetString(523));
             
-            var dataChanged = ((DataObject)e.Data).GetFileDropList();
+            var droppedFiles = ((DataObject)e.Data).GetFileDropList();
             var thrAddFilesToList = new System.Threading.Thread(() =>
             {
-                foreach (var strData in dataChanged)
+                foreach (var strData in droppedFiles)
                 {
                     if (File.Exists(strData))
                     {
