@@ -168,9 +168,8 @@ namespace DotNetCommon.View.WizardControls
         private bool IsCorrectPreferences()
         {
             var preferences = Wizard.Preferences.GetPreferences(Wizard.ProfileType);
-            var result = preferences != null;
          
-            return result;
+            return preferences != null;
         }
 
 		private bool BrowseProfileCanExecute()
