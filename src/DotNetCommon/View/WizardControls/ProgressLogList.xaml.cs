@@ -29,8 +29,7 @@ namespace DotNetCommon.View.WizardControls
 			for (int i = 0; i < LogLV.SelectedItems.Count; i++)
 			{
 				var line = LogLV.SelectedItems[i];
-				var item = string.Format("{0} {1}", ((LogTextItem)line).time, ((LogTextItem)line).logText);
-				text += item + "\r\n";
+				text += string.Format("{0} {1}", ((LogTextItem)line).time, ((LogTextItem)line).logText) + "\r\n";
 			}
 			Clipboard.SetText(text);
 		}
