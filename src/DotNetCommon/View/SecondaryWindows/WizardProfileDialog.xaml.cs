@@ -101,9 +101,7 @@ namespace DotNetCommon.View.SecondaryWindows
                 dlg.FileName = _wizardName + PreferencesList.PreferencesDefaultName;
             }
 
-            bool? result = dlg.ShowDialog();
-
-            if (result == true)
+            if (dlg.ShowDialog() == true)
             {
                 ImagePath = dlg.FileName;
             }
