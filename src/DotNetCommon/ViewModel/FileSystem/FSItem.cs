@@ -194,7 +194,7 @@ namespace DotNetCommon.ViewModel.FileSystem
             }
         }
 
-        //property added for drag&drop support, hold onl when item is direct child
+        //property for drag&drop support, hold onl when item is direct child
         //of root!, should be managed carefully in some operations
         public FSItem Parent { get; set; }
 
