@@ -103,8 +103,8 @@ namespace DotNetCommon.Utils
             // The first operand is widened to Int64 before multiplying, so the product cannot
             // overflow Int32. Example: 255 × 63 × 512 = 8,225,280 bytes per cylinder, and 1,000
             // cylinders gives 8,225,280,000 bytes.
-            Int64 bytesPerTrack = (Int64)disk.TracksPerCylinder * disk.SectorsPerTrack * disk.BytesPerSector;
-            totalSize = disk.Cylinders * bytesPerTrack;
+            Int64 bytesPerCylinder = (Int64)disk.TracksPerCylinder * disk.SectorsPerTrack * disk.BytesPerSector;
+            totalSize = disk.Cylinders * bytesPerCylinder;
             return totalSize;
         }
     }
