@@ -1191,8 +1191,8 @@ namespace DotNetCommon.Utils
                 String fileExtName = fileInfo.Extension.Replace(".", string.Empty).ToLowerInvariant();
                 // currentImageName keeps the trailing dot. For example, "C:\x\a.mds" gives
                 // "C:\x\a.", so parts are formed by adding the extension alone.
-                int extensionLength = fileInfo.FullName.Length - fileExtName.Length;
-                String currentImageName = fileInfo.FullName.Remove(extensionLength);
+                int extensionStart = fileInfo.FullName.Length - fileExtName.Length;
+                String currentImageName = fileInfo.FullName.Remove(extensionStart);
 
                 switch (fileExtName)
                 {
@@ -1445,8 +1445,8 @@ namespace DotNetCommon.Utils
 
                 // check direct metafile
                 var fileExtName = fi.Extension.Replace(".", string.Empty).ToLowerInvariant();
-                int extensionLength = fi.FullName.Length - fileExtName.Length;
-                String currentImageName = fi.FullName.Remove(extensionLength);
+                int extensionStart = fi.FullName.Length - fileExtName.Length;
+                String currentImageName = fi.FullName.Remove(extensionStart);
 
                 switch (fileExtName)
                 {
