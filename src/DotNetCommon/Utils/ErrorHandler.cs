@@ -91,27 +91,27 @@ namespace DotNetCommon.Utils
                     }
                 // These four codes share one message. Only the device-type word substituted into
                 // it differs.
-                case 8195:
-                case 8198:
-                case 8199:
-                case 8200:
+                case ErrorCodes.VIRTUAL_SCSI_MAX_SCSI_DEVICE_ADDED:
+                case ErrorCodes.VIRTUAL_SCSI_MAX_IDE_DEVICE_ADDED:
+                case ErrorCodes.VIRTUAL_SCSI_MAX_DT_DEVICE_ADDED:
+                case ErrorCodes.VIRTUAL_SCSI_MAX_HDD_DEVICE_ADDED:
                     {
                         // Only the four codes above reach this block, so one of the ifs always
                         // replaces the empty default.
                         string vdType = "";
-                        if (errorCode == 8195)
+                        if (errorCode == ErrorCodes.VIRTUAL_SCSI_MAX_SCSI_DEVICE_ADDED)
                         {
                             vdType = "SCSI";
                         }
-                        if (errorCode == 8198)
+                        if (errorCode == ErrorCodes.VIRTUAL_SCSI_MAX_IDE_DEVICE_ADDED)
                         {
                             vdType = "IDE";
                         }
-                        if (errorCode == 8199)
+                        if (errorCode == ErrorCodes.VIRTUAL_SCSI_MAX_DT_DEVICE_ADDED)
                         {
                             vdType = "DT";
                         }
-                        if (errorCode == 8200)
+                        if (errorCode == ErrorCodes.VIRTUAL_SCSI_MAX_HDD_DEVICE_ADDED)
                         {
                             vdType = "HDD";
                         }
