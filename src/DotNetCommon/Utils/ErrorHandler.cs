@@ -27,7 +27,7 @@ namespace DotNetCommon.Utils
             switch (errorCode)
             {
                 // Success: no message and no dialog.
-                case 0:			// SPTDIOCTL_GoodStatus
+                case ErrorCodes.VIRTUAL_SCSI_SUCCESS:			// SPTDIOCTL_GoodStatus
                     break;
                 case 5:			// SPTDIOCTL_BadSenseKey
                     {
@@ -35,7 +35,7 @@ namespace DotNetCommon.Utils
                         ShowErrorDialog();
                         break;
                     }
-                case 183:		// SPTDIOCTL_FileExists
+                case ErrorCodes.VIRTUAL_SCSI_ALREADY_EXISTS:		// SPTDIOCTL_FileExists
                     {
                         _errorMessage = DTLocalization.GetString(8457, true);
                         ShowErrorDialog();
@@ -127,7 +127,7 @@ namespace DotNetCommon.Utils
                         ShowErrorDialog();
                         break;
                     }
-                case 31:		// SPTDIOCTL_DeviceNotFunctional
+                case ErrorCodes.VIRTUAL_SCSI_GEN_FAILURE:		// SPTDIOCTL_DeviceNotFunctional
                     {
                         _errorMessage = DTLocalization.GetString(4376, true);
                         ShowErrorDialog();
@@ -140,7 +140,7 @@ namespace DotNetCommon.Utils
                         ShowErrorDialog();
                         break;
                     }
-                case 2:			// File not found.
+                case ErrorCodes.VIRTUAL_SCSI_FILE_NOT_FOUND:			// File not found.
                     {
                         _errorMessage = DTLocalization.GetString(1001, true);
                         ShowErrorDialog();
@@ -158,25 +158,25 @@ namespace DotNetCommon.Utils
                         ShowErrorDialog();
                         break;
                     }
-                case 1326: 		// ERROR_BAD_USERNAME_OR_PASSWORD
+                case ErrorCodes.VIRTUAL_SCSI_ERROR_LOGON_FAILURE: 		// ERROR_BAD_USERNAME_OR_PASSWORD
                     {
                         _errorMessage = DTLocalization.GetString(4743, true) + "\n" + DTLocalization.GetString(4603, true);
                         ShowErrorDialog();
                         break;
                     }
-                case 121:		// Semaphore timeout
+                case ErrorCodes.VIRTUAL_SCSI_IO_TIMEOUT:		// Semaphore timeout
                     {
                         _errorMessage = DTLocalization.GetString(4746, true);
                         ShowErrorDialog();
                         break;
                     }
-                case 3010:		// Restart Required (privileged process).
+                case ErrorCodes.VIRTUAL_SCSI_ERROR_REBOOT_REQUIRED:		// Restart Required (privileged process).
                     {
                         _errorMessage = DTLocalization.GetString(64050, true);
                         ShowErrorDialog();
                         break;
                     }
-                case 32:		// The process cannot access the file because it is being used by another process.
+                case ErrorCodes.VIRTUAL_SCSI_SHARING_VIOLATION:		// The process cannot access the file because it is being used by another process.
                     {
                         _errorMessage = DTLocalization.GetString(4919, true);
                         ShowErrorDialog();
