@@ -52,11 +52,11 @@ namespace DotNetCommon.App
                                                    default(double),
                                                    MessageBoxResult.Cancel,
                                                    DTLocalization.GetString(5003));
-                    // Only OK starts the reset; the elevation-cancel flag is read but not used.
+                    // Only OK starts the reset; the reboot flag is read but not used.
                     if (result == MessageBoxResult.OK)
                     {
-                        bool bIsElevationCanceled;
-                        AdminOperationsDecider.CleanAll(out bIsElevationCanceled);
+                        bool bRebootRequired;
+                        AdminOperationsDecider.CleanAll(out bRebootRequired);
                     }
                     // Startup ends here whether or not the reset ran.
                     return false;
