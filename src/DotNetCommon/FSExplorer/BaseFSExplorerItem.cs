@@ -140,22 +140,22 @@ namespace DotNetCommon.FSExplorer
         {
             if (Parent != null)
             {
-                long sizeNormal = 0;
+                long sizeDelta = 0;
                 if (IsChecked)
                 {
                     // A checked folder adds nothing, because its total is built up from its
                     // checked files. An unchecked folder still takes its whole current Size away.
                     if (!IsFolder)
-                        sizeNormal += Size;
+                        sizeDelta += Size;
                 }
                 else
                 {
-                    sizeNormal -= Size;
+                    sizeDelta -= Size;
                 }
                 FSExplorerFolderItem currentParent = Parent;
                 while (currentParent != null)
                 {
-                    currentParent.Size += sizeNormal;
+                    currentParent.Size += sizeDelta;
                     currentParent = currentParent.Parent;
                 }
             }
