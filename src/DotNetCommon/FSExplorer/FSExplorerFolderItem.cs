@@ -280,8 +280,8 @@ namespace DotNetCommon.FSExplorer
                 {
                     // Only the drive-level "System Volume Information" is hidden. Folders with
                     // that name deeper down are still listed.
-                    string tmpDir = Path.GetPathRoot(dir) + "System Volume Information";
-                    if (string.Compare(tmpDir, dir, StringComparison.Ordinal) == 0)
+                    string rootSystemVolumeInfoPath = Path.GetPathRoot(dir) + "System Volume Information";
+                    if (string.Compare(rootSystemVolumeInfoPath, dir, StringComparison.Ordinal) == 0)
                         continue;
                 }
                 if (IsForceRefreshStop)
