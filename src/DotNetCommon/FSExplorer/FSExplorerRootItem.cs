@@ -11,7 +11,7 @@ namespace DotNetCommon.FSExplorer
         /// The label is "Label (C:\)". If the label is blank, "Local Disk" is used instead. If
         /// reading the label throws, the drive type name is used instead.
         /// </summary>
-        public FSExplorerRootItem(DriveInfo di, int il, bool isVirtualizationEnabled = false) :base(di.RootDirectory.FullName, null, il, isVirtualizationEnabled)
+        public FSExplorerRootItem(DriveInfo di, int indentationLevel, bool isVirtualizationEnabled = false) :base(di.RootDirectory.FullName, null, indentationLevel, isVirtualizationEnabled)
         {
             string volName = string.Empty;
             try
@@ -25,7 +25,7 @@ namespace DotNetCommon.FSExplorer
             Name = volName + " (" + di.Name + ")";
         }
 
-        public FSExplorerRootItem(string rootPath, int il, bool isVirtualizationEnabled = false) : base(rootPath, null, il, isVirtualizationEnabled)
+        public FSExplorerRootItem(string rootPath, int indentationLevel, bool isVirtualizationEnabled = false) : base(rootPath, null, indentationLevel, isVirtualizationEnabled)
         {
 
             // Short paths such as "C:\" have an empty GetFileName result, so the path itself is
