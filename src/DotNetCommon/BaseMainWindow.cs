@@ -414,7 +414,7 @@ namespace DotNetCommon
             Activate();
         }
 
-        private void OnWindowLoaded(object o, RoutedEventArgs s)
+        private void OnWindowLoaded(object sender, RoutedEventArgs e)
         {
             // The handle exists only after the window is loaded, which is why the hooks are
             // attached here and not in the constructor.
