@@ -12,9 +12,9 @@ namespace JalraLia.NET.Common.Utils.PreferencesUtils
         /// <summary>
         /// A null setting reads as false rather than throwing.
         /// </summary>
-        public static implicit operator bool(BooleanSetting foo)
+        public static implicit operator bool(BooleanSetting setting)
         {
-            return (foo != null) && (foo.Value);
+            return (setting != null) && (setting.Value);
         }
 
         /// <summary>
