@@ -31,8 +31,8 @@ namespace JalraLia.NET.Common.Utils.Converters
             // already be a SortBy. Any other combination, including null, collapses the item.
             if (value is string == true &&
                 parameter is SortBy  &&
-                Enum.TryParse(parameter.ToString(), out SortBy valueAsSortBy) == true &&
-                Enum.TryParse(value.ToString(), out SortBy parameterAsSortBy)  == true)
+                Enum.TryParse(parameter.ToString(), out SortBy parameterAsSortBy) == true &&
+                Enum.TryParse(value.ToString(), out SortBy valueAsSortBy)  == true)
             {
                 // Visible only when both name the same member. For example, a value of the
                 // member's name with that member as parameter is shown.
