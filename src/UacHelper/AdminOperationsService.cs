@@ -9,6 +9,7 @@ using System.ServiceModel;
 using System.Text;
 using System.Threading;
 using Microsoft.Win32;
+using DotNetCommon.Enums;
 using DotNetCommon.ViewModel.Wizards.Pages.Base;
 using EngineLib;
 using JalraLia.NET.Common.WCF;
@@ -194,7 +195,7 @@ namespace UacHelper
             {
                 "select disk " + diskNumber,
                 "clean",
-                mbrType == 2 ? "convert gpt" : "convert mbr"
+                mbrType == (int)PartitionScheme.GPT ? "convert gpt" : "convert mbr"
             });
         }
 
