@@ -492,7 +492,7 @@ namespace DotNetCommon.ViewModel.Wizards
 
         public void GetMaxStages(out int pnMaxStages)
         {
-            _progressPage.GetCurrentStage(out pnMaxStages);
+            _progressPage.GetMaxStages(out pnMaxStages);
         }
 
         public void GetCurrentStage(out int pnStage)
