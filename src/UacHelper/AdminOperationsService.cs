@@ -10,6 +10,7 @@ using System.Text;
 using System.Threading;
 using Microsoft.Win32;
 using DotNetCommon.Enums;
+using DotNetCommon.Utils;
 using DotNetCommon.ViewModel.Wizards.Pages.Base;
 using EngineLib;
 using JalraLia.NET.Common.WCF;
@@ -381,7 +382,7 @@ namespace UacHelper
             {
                 return false;
             }
-            SHChangeNotify(SHCNE_ASSOCCHANGED, SHCNF_IDLIST, IntPtr.Zero, IntPtr.Zero);
+            RefreshDesktop.Refresh();
             return true;
         }
 
@@ -765,8 +766,6 @@ namespace UacHelper
         private const int SERVICE_FILE_SYSTEM_DRIVER = 0x2;
         private const uint SERVICE_CONTROL_STOP = 0x1;
         private const uint SERVICE_STOPPED = 0x1;
-        private const int SHCNE_ASSOCCHANGED = 0x08000000;
-        private const uint SHCNF_IDLIST = 0x0;
 
         [StructLayout(LayoutKind.Sequential)]
         private struct SERVICE_STATUS
@@ -811,9 +810,6 @@ namespace UacHelper
 
         [DllImport("advapi32.dll", SetLastError = true)]
         private static extern bool CloseServiceHandle(IntPtr hSCObject);
-
-        [DllImport("shell32.dll")]
-        private static extern void SHChangeNotify(int wEventId, uint uFlags, IntPtr dwItem1, IntPtr dwItem2);
 
         #endregion
     }

@@ -4,6 +4,7 @@ using System.ComponentModel.DataAnnotations;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using JalraLia.NET.Common.Utils;
 
 namespace DotNetCommon.Utils
 {
@@ -53,7 +54,7 @@ namespace DotNetCommon.Utils
                     return ID_INVALID_DESTINATION_PATH;
                 var fileName = Path.GetFileName(path);
                 var directory = Path.GetDirectoryName(path);
-                if (string.IsNullOrEmpty(fileName) || fileName.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0
+                if (!DSUtils.IsFileFolderNameValid(fileName)
                     || string.IsNullOrEmpty(directory) || Directory.Exists(path))
                     return ID_INVALID_DESTINATION_PATH;
             }

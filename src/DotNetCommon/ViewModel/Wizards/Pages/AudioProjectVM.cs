@@ -1503,7 +1503,7 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
         private long StartPos;
 
         private const int CloseTo = 4;
-        private const int PlayBackSliderMaxValue = 420;
+        public const int PlayBackSliderMaxValue = 420;
 
         private double playingPos;
         public double PlayingPos

@@ -1,15 +1,14 @@
-using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.Windows;
-using Microsoft.Win32;
+using JalraLia.NET.Common.Utils;
 
 namespace JalraLia.NET.Common.DSBaseWindow
 {
     /// <summary>
     /// A window that comes back where the user left it: its position, size and maximized state
-    /// are saved when it closes, under HKEY_CURRENT_USER\Software\&lt;program&gt;\&lt;window
-    /// type&gt;, and restored before it is first shown.
+    /// are saved when it closes, under the product key in a key named after the window type, and
+    /// restored before it is first shown.
     /// </summary>
     public class PositionStateRememberingWindow : Window
     {
@@ -42,26 +41,19 @@ namespace JalraLia.NET.Common.DSBaseWindow
                 SavePosition();
         }
 
-        private string KeyPath
-        {
-            get { return @"Software\" + GetType().Assembly.GetName().Name + @"\" + GetType().Name; }
-        }
-
         private void RestorePosition()
         {
-            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(KeyPath))
-            {
-                if (key == null)
-                    return;
-                WindowStartupLocation = WindowStartupLocation.Manual;
-                Left = ReadDouble(key, LeftValue, Left);
-                Top = ReadDouble(key, TopValue, Top);
-                Width = ReadDouble(key, WidthValue, Width);
-                Height = ReadDouble(key, HeightValue, Height);
-                // A window closed minimized comes back in its normal state.
-                if (Enum.TryParse(key.GetValue(StateValue) as string, out WindowState state) && state == WindowState.Maximized)
-                    WindowState = WindowState.Maximized;
-            }
+            string state = RegistryHelper.GetString(GetType().Name, StateValue, null);
+            if (state == null)
+                return;
+            WindowStartupLocation = WindowStartupLocation.Manual;
+            Left = ReadDouble(LeftValue, Left);
+            Top = ReadDouble(TopValue, Top);
+            Width = ReadDouble(WidthValue, Width);
+            Height = ReadDouble(HeightValue, Height);
+            // A window closed minimized comes back in its normal state.
+            if (state == WindowState.Maximized.ToString())
+                WindowState = WindowState.Maximized;
         }
 
         private void SavePosition()
@@ -70,19 +62,17 @@ namespace JalraLia.NET.Common.DSBaseWindow
             Rect bounds = WindowState == WindowState.Normal ? new Rect(Left, Top, ActualWidth, ActualHeight) : RestoreBounds;
             if (bounds.IsEmpty)
                 return;
-            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(KeyPath))
-            {
-                key.SetValue(LeftValue, bounds.Left.ToString(CultureInfo.InvariantCulture));
-                key.SetValue(TopValue, bounds.Top.ToString(CultureInfo.InvariantCulture));
-                key.SetValue(WidthValue, bounds.Width.ToString(CultureInfo.InvariantCulture));
-                key.SetValue(HeightValue, bounds.Height.ToString(CultureInfo.InvariantCulture));
-                key.SetValue(StateValue, WindowState.ToString());
-            }
+            string ns = GetType().Name;
+            RegistryHelper.SetString(ns, LeftValue, bounds.Left.ToString(CultureInfo.InvariantCulture));
+            RegistryHelper.SetString(ns, TopValue, bounds.Top.ToString(CultureInfo.InvariantCulture));
+            RegistryHelper.SetString(ns, WidthValue, bounds.Width.ToString(CultureInfo.InvariantCulture));
+            RegistryHelper.SetString(ns, HeightValue, bounds.Height.ToString(CultureInfo.InvariantCulture));
+            RegistryHelper.SetString(ns, StateValue, WindowState.ToString());
         }
 
-        private static double ReadDouble(RegistryKey key, string name, double defaultValue)
+        private double ReadDouble(string name, double defaultValue)
         {
-            return double.TryParse(key.GetValue(name) as string, NumberStyles.Float, CultureInfo.InvariantCulture, out double value) ? value : defaultValue;
+            return double.TryParse(RegistryHelper.GetString(GetType().Name, name, null), NumberStyles.Float, CultureInfo.InvariantCulture, out double value) ? value : defaultValue;
         }
     }
 }

@@ -50,17 +50,5 @@ namespace JalraLia.NET.Common.Utils.Clases
                 }
             }
         }
-
-        /// <summary>
-        /// Removes every item the predicate matches.
-        /// </summary>
-        public void Remove(Func<T, bool> match)
-        {
-            for (int i = Count - 1; i >= 0; i--)
-            {
-                if (match(this[i]))
-                    RemoveAt(i);
-            }
-        }
     }
 }
