@@ -77,7 +77,7 @@ namespace DotNetCommon
             return exitCode;
         }
 
-        protected virtual string SupportUrl => "https://www.product-site.example/contacts/producttechnicalsupport";
+        protected string SupportUrl => "https://www.product-site.example/contacts/producttechnicalsupport";
 
         protected override void OnStartup(StartupEventArgs e)
         {
@@ -145,7 +145,7 @@ namespace DotNetCommon
         /// Applies a monitor's scale to the main window's visual tree; the window does not call
         /// WPF's own handling.
         /// </summary>
-        public virtual void OnDPIChanged(double pixelsPerDip)
+        public void OnDPIChanged(double pixelsPerDip)
         {
             if (MainWindow != null)
                 VisualTreeHelper.SetRootDpi(MainWindow, new DpiScale(pixelsPerDip, pixelsPerDip));
