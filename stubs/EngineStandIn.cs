@@ -9,7 +9,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using System.Text.RegularExpressions;
 using DotNetCommon.Utils;
 
 namespace DotNetCommon.Tests.Stubs
@@ -51,16 +50,13 @@ namespace DotNetCommon.Tests.Stubs
         public object GetSupportedAudio() => _audio;
 
         /// <summary>
-        /// 1 for a volume of a multi-volume rar: a "name.partN.rar" file, or a rar with an old-style
-        /// "name.r00" volume beside it.
+        /// 1 for a rar with an old-style "name.r00" volume beside it.
         /// </summary>
         public int IsSplitImage(string bsFileName)
         {
             if (!File.Exists(bsFileName) || !bsFileName.EndsWith(".rar", StringComparison.OrdinalIgnoreCase))
                 return 0;
-            bool split = Regex.IsMatch(Path.GetFileName(bsFileName), @"\.part\d+\.rar$", RegexOptions.IgnoreCase)
-                         || File.Exists(bsFileName.Substring(0, bsFileName.Length - 3) + "r00");
-            return split ? 1 : 0;
+            return File.Exists(bsFileName.Substring(0, bsFileName.Length - 3) + "r00") ? 1 : 0;
         }
 
         private sealed class FormatList

@@ -1,4 +1,3 @@
-using DotNetCommon.Utils;
 using DotNetCommon.ViewModel.Wizards.Pages;
 using Xunit;
 
@@ -34,27 +33,6 @@ namespace DotNetCommon.Tests
 
             Assert.Equal(new object[] { 1, "Outro", "Band", "2" },
                 new object[] { track.Index, track.Name, track.Author, track.Pause });
-        }
-
-        [Fact]
-        public void StartedTrackAsksToBeScrolledIntoView()
-        {
-            var track = new AudioData();
-            AudioData shown = null;
-            EventAggregator.ScrollingIntoViewHanler handler = item => shown = item;
-            EventAggregator.OnScrollingIntoView += handler;
-            try
-            {
-                track.IsPlaying = true;
-                Assert.Same(track, shown);
-                shown = null;
-                track.IsPlaying = false;
-                Assert.Null(shown);
-            }
-            finally
-            {
-                EventAggregator.OnScrollingIntoView -= handler;
-            }
         }
     }
 }

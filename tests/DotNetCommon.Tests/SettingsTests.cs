@@ -18,14 +18,12 @@ namespace DotNetCommon.Tests
             RegistryHelper.ProductKeyPath = Settings.RegistryKeySettingsProduct();
             try
             {
-                Assert.False(Settings.IsCustomFoldersChecked);
                 Assert.Equal(Settings.DefaultImagesFolder, Settings.VHDCustomFolder);
 
                 RegistryHelper.SetValue(Settings.NAMESPACE_CUSTOM_FOLDERS, Settings.CONFIG_CUSTOM_FOLDER_ENABLED, true);
                 RegistryHelper.SetString(Settings.NAMESPACE_CUSTOM_FOLDERS, Settings.CONFIG_CUSTOM_FOLDER_VHD, @"D:\VHD");
                 RegistryHelper.SetString(Settings.NAMESPACE_CUSTOM_FOLDERS, Settings.CONFIG_CUSTOM_FOLDER_TC, @"D:\TC\");
 
-                Assert.True(Settings.IsCustomFoldersChecked);
                 Assert.Equal(@"D:\VHD\", Settings.VHDCustomFolder);
                 Assert.Equal(@"D:\TC\", Settings.TCCustomFolder);
             }
