@@ -596,11 +596,12 @@ namespace DotNetCommon.ViewModel.FileSystem
                     catch (IOException)
                     {
                         // Any IOException ends the whole call, including the final UpdateSizes,
-                        // while other exceptions skip only the current file.
+                        // while other exceptions are reported below and skip only the current file.
                         return;
                     }
                     catch (Exception) //Одна из причин: не удалось получить дату добавленного исходного файла.
                     {
+                        throw;
                     }
                 }//end:'try i'
                 catch (Exception)//Не удалось добавить файл

@@ -219,9 +219,9 @@ namespace DotNetCommon.ViewModel.Wizards
 			if (adminAccess)
 			{
 				// The path is made unique first, so an existing file at the chosen path is not
-				// overwritten.
-				string imagePath = EngineHelper.CorrectPathAndGetUniqueFileName(_usbModel.ImagePath);
-				BaseApp.AdminOperationsDecider.USBGrabImage(_usbModel.CurrentPhysicalDevice.Value.Letter.ToString(), imagePath, true);
+				// overwritten; the page keeps it, so the catalog entry points at the written image.
+				_usbModel.ImagePath = EngineHelper.CorrectPathAndGetUniqueFileName(_usbModel.ImagePath);
+				BaseApp.AdminOperationsDecider.USBGrabImage(_usbModel.CurrentPhysicalDevice.Value.Letter.ToString(), _usbModel.ImagePath, true);
 			}
 			else
 			{

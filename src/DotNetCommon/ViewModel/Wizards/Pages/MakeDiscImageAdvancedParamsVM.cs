@@ -653,6 +653,9 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
         protected override void LoadFieldStates()
         {
             base.LoadFieldStates();
+            // CurrentImageType is assigned first: its setter resets compression, lock, exclusive
+            // access and split whenever the item changes, and the saved values are restored after.
+            CurrentImageType = saved_CurrentImageType;
             CurrentImagingProfile = saved_CurrentImagingProfile;
             CurrentSubChanelMode = saved_CurrentSubChanelMode;
             DeleteOnFailure = saved_DeleteOnFailure;
@@ -663,10 +666,6 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             OpenDeviceExclusive = saved_OpenDeviceExclusive;
             NumberOfRetries = saved_NumberOfRetries;
             SkipBadBlocks = saved_SkipBadBlocks;
-            // CurrentImageType is assigned after CompressImage, LockMedia and OpenDeviceExclusive.
-            // Its setter resets those three options to 0 whenever the type actually changes, so
-            // the restored values survive only when the type stays the same.
-            CurrentImageType = saved_CurrentImageType;
             Password = PasswordConfirm = "";
             IsSetPasswordChecked = false;
             // If the saved path cannot be parsed, or the folder lookup throws, ImagePath keeps
@@ -719,16 +718,6 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
                 Password = PasswordConfirm = "";
                 IsSetPasswordChecked = false;
             }
-            CurrentSubChanelMode = prefs.SubChanelMode;
-            DeleteOnFailure = prefs.DeleteOnFailure;
-            CompressImage = prefs.CompressImage;
-            IsSplitFileChecked = prefs.IsSplitFile;
-            SplitSize = prefs.SplitSize;
-            LockMedia = prefs.LockMedia;
-            OpenDeviceExclusive = prefs.OpenDeviceExclusive;
-            NumberOfRetries = prefs.NumberOfRetries;
-            SkipBadBlocks = prefs.IgnoreBadBlocks;
-            SkipBadBlocksMode = prefs.IgnoreBadBlocksType;
             try
             {
                 string directory = Path.GetDirectoryName(prefs.ImagePath);
@@ -744,6 +733,17 @@ namespace DotNetCommon.ViewModel.Wizards.Pages
             catch (Exception)
             {
             }
+            // The options come after the type, whose setter resets them when it changes.
+            CurrentSubChanelMode = prefs.SubChanelMode;
+            DeleteOnFailure = prefs.DeleteOnFailure;
+            CompressImage = prefs.CompressImage;
+            IsSplitFileChecked = prefs.IsSplitFile;
+            SplitSize = prefs.SplitSize;
+            LockMedia = prefs.LockMedia;
+            OpenDeviceExclusive = prefs.OpenDeviceExclusive;
+            NumberOfRetries = prefs.NumberOfRetries;
+            SkipBadBlocks = prefs.IgnoreBadBlocks;
+            SkipBadBlocksMode = prefs.IgnoreBadBlocksType;
         }
 
         public override void SaveToProfile()
